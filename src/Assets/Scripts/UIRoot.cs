@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class UIRoot : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

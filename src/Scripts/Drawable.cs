@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class Drawable : MonoBehaviour {
+	
+	public Drawable () {
+	}
+		
+	void Start () {
+	
+	}
+	
+	void Update () {
+	}
+}
