@@ -34,6 +34,9 @@ public class Enemy : Character {
 	
 	private bool goingLeft;
 	
+	public Enemy() : this(EnemyType.Default) {
+	}
+	
 	public Enemy(EnemyType enemyType) {
 		type = enemyType;
 		randomizeMovementVector();

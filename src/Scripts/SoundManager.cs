@@ -109,7 +109,7 @@ public class SoundManager : MonoBehaviour
 		return userSoundVolume * 0.1f  * gameSoundVolume; 
 	}
 	
-	public void playSingleSound(AudioClip soundEffect, float volume)
+	public void playSingleSound(AudioClip soundEffect, float volume = 1.0f)
 	{
 		AudioSources[0].PlayOneShot(soundEffect, volume * getGlobalVolume());
 	}
@@ -126,7 +126,7 @@ public class SoundManager : MonoBehaviour
 		}
 	}
 	
- 	public void playContinuousSound(AudioClip soundEffectInstance, float volume) {
+ 	public void playContinuousSound(AudioClip soundEffectInstance, float volume = 1.0f) {
 		if(playedInstances.ContainsKey(soundEffectInstance) == false)
 		{
 			playedInstances.Add(soundEffectInstance, true);

@@ -56,7 +56,7 @@ public class Shotgun : ShootingWeapon
 
             playShootSound();
            
-            for (int i = 0; i < Shotgun.numBullets; i++)
+            for (int i = 0; i < numBullets; i++)
             {
                 Bullet newBullet = null;
 
