@@ -770,7 +770,6 @@ public class TheGame : MonoBehaviour
                 Level.Get.Player.respawn();
                 Level.Get.Player.Position = (Vector2)state["PlayerPosition"];
                 Level.Get.Player.lifePoints = (float)state["PlayerLifePoints"];
-                Level.Get.Player.changeWeapon((int)state["PlayerWeapon"]);
 
                 if (state["CurrentMode"].Equals("DayMode"))
                     DayMode.Get.start();
@@ -798,6 +797,7 @@ public class TheGame : MonoBehaviour
                     item.wasPurchased = (bool)state["StoreItemWasPurchased" + it];
                     item.notInTrial = (bool)state["StoreItemNotInTrial" + it];
                 }
+                Level.Get.Player.changeWeapon((int)state["PlayerWeapon"]);
 
                 NightMode.Get.CurrentNight = (int)state["CurrentNight"];
                 NightMode.bestScore = (int)state["BestScore"];
