@@ -188,6 +188,8 @@ namespace UnityEngine
             {
                 try
                 {
+                    // Mono resolves names slowly inside concurrent requests; an unknown host fails here at once.
+                    Dns.GetHostAddresses(new Uri(url).Host);
                     HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
                     request.Timeout = 10000;
                     using (WebResponse response = request.GetResponse())
