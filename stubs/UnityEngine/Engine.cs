@@ -22,8 +22,8 @@ namespace UnityEngine
         internal static string loadedLevel = "";
         internal static string pendingLevel;
 
-        /// <summary>Game time of one frame, in seconds.</summary>
-        public static float FrameTime = 1f / 60f;
+        // Game time of one frame, in seconds: 60 frames a second.
+        private const float FrameTime = 1f / 60f;
 
         /// <summary>Exceptions thrown by the game's message methods; like Unity, the engine prints them and goes on.</summary>
         public static readonly List<Exception> Errors = new List<Exception>();

@@ -16,7 +16,6 @@ namespace UnityEngine
         public string texture;
         public string text;
         public bool button;
-        public int depth;
     }
 
     public static class GUI
@@ -29,7 +28,7 @@ namespace UnityEngine
 
         internal static void Record(Rect rect, Texture texture, string text, bool button = false)
         {
-            drawn.Add(new Drawn { rect = rect, texture = texture == null ? null : texture.name, text = text, button = button, depth = depth });
+            drawn.Add(new Drawn { rect = rect, texture = texture == null ? null : texture.name, text = text, button = button });
         }
 
         public static void DrawTexture(Rect position, Texture image) { Record(position, image, null); }
