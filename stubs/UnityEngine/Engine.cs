@@ -268,9 +268,6 @@ namespace UnityEngine
             copy.activeSelf = source.activeSelf;
             copies[source] = copy;
             copies[source.transform] = copy.transform;
-            copy.transform.position = source.transform.position;
-            copy.transform.localScale = source.transform.localScale;
-            copy.transform.eulerAngles = source.transform.eulerAngles;
             foreach (Component component in source.components)
             {
                 if (component is Transform) continue;
