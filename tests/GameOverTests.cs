@@ -67,6 +67,11 @@ public class GameOverTests
     public void GameInProgressIsSavedAndComesBackAfterARestart()
     {
         Play.StartLevel();
+        Store.StoreItem uzi = Store.Get.findItem(Weapon.Uzi, Store.StoreItem.ItemType.Weapon);
+        uzi.available = 1;
+        uzi.wasPurchased = true;
+        uzi.availableAmmo = 50;
+        Level.Get.Player.changeWeapon(1);
         Play.Fight(600);
         Play.Do("frames 400");
         while (!Play.Printed(() => Play.Do("frames 1")).Contains("OnApplicationPause()")) { }
@@ -86,6 +91,7 @@ public class GameOverTests
         Assert.Equal(zombies, Level.Get.Enemies.Count(e => !e.IsDead));
         Assert.Equal(1, NightMode.Get.CurrentNight);
         Assert.True(Vector2.Distance(player, Level.Get.Player.Position) < 0.2f);
+        Assert.Equal(Weapon.Uzi, Level.Get.Player.getCurrentWeapon().getWeaponId());
     }
 
     [Fact]
