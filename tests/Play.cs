@@ -24,6 +24,7 @@ static class Play
                     if (!field.IsLiteral) field.SetValue(null, null);
                 if (type.TypeInitializer != null) type.TypeInitializer.Invoke(null, null);
             }
+        if (prefs == null && Prefs != null) File.Delete(Prefs);
         Prefs = prefs ?? Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
         Engine.Seed(1);
         Program.Start(scene, Prefs);
