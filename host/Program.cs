@@ -71,7 +71,7 @@ public static class Commands
         }
     }
 
-    public static void Frames(int count)
+    private static void Frames(int count)
     {
         for (int i = 0; i < count; i++) Engine.Frame();
     }

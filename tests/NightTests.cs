@@ -87,16 +87,28 @@ public class NightTests
 
         Assert.Contains(Engine.Objects, o => o.GetComponent<Item>() != null);
 
-        MoneyItem money = ((GameObject)Object.Instantiate(Level.LoadResource("Prefabs/MoneyItem"))).GetComponent<MoneyItem>();
-        money.InitializeComponents();
-        money.construct();
-        money.Position = Level.Get.Player.Position + new Vector2(0.5f, 0);
-        Level.Get.addGameObject(money);
+        MoneyItem money = Drop<MoneyItem>("MoneyItem");
+        Store.StoreItem uzi = Store.Get.findItem(Weapon.Uzi, Store.StoreItem.ItemType.Weapon);
+        uzi.wasPurchased = true;
+        AmmoItem ammo = Drop<AmmoItem>("AmmoItem");
         float cash = Store.Get.Cash;
         Play.Do("frames 2");
-        Assert.True(money.collected);
+        Assert.True(money.collected && ammo.collected);
         Assert.Contains(Store.Get.Cash - cash, new[] { 250f, 500f, 750f });
+        Assert.Equal(2, uzi.availableAmmo);
         Assert.Contains("text \"+$" + (Store.Get.Cash - cash) + "\"", Play.Screen());
+        Assert.Contains("text \"+ua\"", Play.Screen());
+    }
+
+    // An item dropped beside the player, as a killed zombie drops it.
+    private static T Drop<T>(string prefab) where T : Item
+    {
+        T item = ((GameObject)Object.Instantiate(Level.LoadResource("Prefabs/" + prefab))).GetComponent<T>();
+        item.InitializeComponents();
+        item.construct();
+        item.Position = Level.Get.Player.Position + new Vector2(0.5f, 0);
+        Level.Get.addGameObject(item);
+        return item;
     }
 
     [Fact]

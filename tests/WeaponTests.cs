@@ -38,6 +38,9 @@ public class WeaponTests
             Assert.True(front.lifePoints < 100, "weapon " + id);
             Assert.Equal(100, behind.lifePoints);
         }
+        Armed(Weapon.Flamethrower);
+        Play.Do("down", "frames 10");
+        Assert.Contains(SoundManager.Get.AudioSources, source => source.isPlaying && source.clip == Level.Get.flamethrowerShoot);
     }
 
     [Fact]
