@@ -65,7 +65,7 @@ namespace UnityEngine
                 building = false;
             }
             GameObject[] built = scene.ToArray();
-            foreach (GameObject go in built) Visit(go, ApplySerializerDefaults);
+            foreach (GameObject go in built) go.components.ForEach(ApplySerializerDefaults);
             foreach (GameObject go in built) AwakeObject(go);
         }
 
@@ -206,7 +206,10 @@ namespace UnityEngine
         internal static T FindComponent<T>() where T : Component
         {
             foreach (GameObject go in scene)
-                if (!go.destroyed && go.activeInHierarchy && go.GetComponent<T>() != null) return go.GetComponent<T>();
+            {
+                T component = go.activeInHierarchy ? go.GetComponent<T>() : null;
+                if (component != null) return component;
+            }
             return null;
         }
 
@@ -242,7 +245,7 @@ namespace UnityEngine
         {
             go.destroyed = true;
             scene.Remove(go);
-            Visit(go, component => component.destroyed = true);
+            foreach (Component component in go.components) component.destroyed = true;
             foreach (Transform child in go.transform.children.ToArray()) MarkDestroyed(child.gameObject);
         }
 
