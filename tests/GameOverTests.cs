@@ -71,6 +71,9 @@ public class GameOverTests
         uzi.available = 1;
         uzi.wasPurchased = true;
         uzi.availableAmmo = 50;
+        Store.StoreItem shotgun = Store.Get.findItem(Weapon.Shotgun, Store.StoreItem.ItemType.Weapon);
+        shotgun.available = 1;
+        shotgun.wasPurchased = true;
         Level.Get.Player.changeWeapon(1);
         Play.Fight(600);
         Play.Do("frames 400");
@@ -92,6 +95,11 @@ public class GameOverTests
         Assert.Equal(1, NightMode.Get.CurrentNight);
         Assert.True(Vector2.Distance(player, Level.Get.Player.Position) < 0.2f);
         Assert.Equal(Weapon.Uzi, Level.Get.Player.getCurrentWeapon().getWeaponId());
+
+        // A bought weapon saved with no clips left is taken with its clip count at 0.
+        Play.Do("key RightBracket", "frames 2", "keyup RightBracket", "frames 120");
+        Assert.Equal(Weapon.Shotgun, Level.Get.Player.getCurrentWeapon().getWeaponId());
+        Assert.Equal(0, Store.Get.findItem(Weapon.Shotgun, Store.StoreItem.ItemType.Weapon).availableAmmo);
     }
 
     [Fact]

@@ -100,11 +100,11 @@ public class Store {
 		}
 	}
 	
-	// One item, or one ammo clip, out of stock
+	// One item, or one ammo clip, out of stock; a count at 0 stays at 0
 	public void removeItem(int index, bool ammo) {
-		if (ammo) {
+		if (ammo && items[index].availableAmmo > 0) {
 			items[index].availableAmmo--;
-		} else {
+		} else if (!ammo && items[index].available > 0) {
 			items[index].available--;
 		}
 	}
