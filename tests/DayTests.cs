@@ -6,15 +6,6 @@ public class DayTests
 {
     private static Store.StoreItem Item(int id) { return Store.Get.findItem(id, Store.StoreItem.ItemType.Weapon); }
 
-    private static T Place<T>(string prefab, Vector2 position) where T : Obstacle
-    {
-        T obstacle = ((GameObject)Object.Instantiate(Level.LoadResource("Prefabs/" + prefab))).GetComponent<T>();
-        obstacle.Position = position;
-        obstacle.addToLevel();
-        obstacle.InitializeComponents();
-        return obstacle;
-    }
-
     // The mouse on a build bar slot, dragged onto the map where the item should land.
     private static void Drag(int slot, int x, int y)
     {
@@ -33,8 +24,8 @@ public class DayTests
     public void ClearedNightBringsTheDayWithTheShopNewSalesAndHealedBarricades()
     {
         Play.StartLevel();
-        WoodenObstacle wooden = Place<WoodenObstacle>("WoodenObstacle", new Vector2(20.5f, 20.5f));
-        SteelObstacle steel = Place<SteelObstacle>("SteelObstacle", new Vector2(10.5f, 10.5f));
+        WoodenObstacle wooden = Play.Place<WoodenObstacle>("WoodenObstacle", new Vector2(20.5f, 20.5f));
+        SteelObstacle steel = Play.Place<SteelObstacle>("SteelObstacle", new Vector2(10.5f, 10.5f));
         Play.Do("frames 1");
         wooden.getHit(1.2f, Vector3.zero, Vector3.zero);
         steel.getHit(100, Vector3.zero, Vector3.zero);
@@ -129,7 +120,7 @@ public class DayTests
     public void TurretsShootTheNearestZombieInRangeAndZombiesBreakBarricadesAndTurrets()
     {
         Play.StartLevel();
-        Turret turret = Place<Turret>("Turret", new Vector2(15.5f, 13.5f));
+        Turret turret = Play.Place<Turret>("Turret", new Vector2(15.5f, 13.5f));
         turret.mountWeapon(Weapon.Pistol, true);
         Enemy near = NightMode.Get.createEnemy(0);
         near.Position = new Vector2(19.5f, 13.5f);
@@ -141,14 +132,14 @@ public class DayTests
 
         Play.StartLevel();
         Level.Get.Player.Position = new Vector2(15, 10);
-        WoodenObstacle wooden = Place<WoodenObstacle>("WoodenObstacle", new Vector2(15.5f, 14.5f));
+        WoodenObstacle wooden = Play.Place<WoodenObstacle>("WoodenObstacle", new Vector2(15.5f, 14.5f));
         wooden.lifePoints = 0.06f;
         Enemy zombie = NightMode.Get.createEnemy(0);
         zombie.Position = new Vector2(15.5f, 17);
         NightMode.Get.allReleasedNow();
         for (int i = 0; i < 30 && wooden != null; i++) Play.Do("frames 60");
         Assert.True(wooden == null);
-        Turret unarmed = Place<Turret>("Turret", zombie.Position + new Vector2(1.5f, 0));
+        Turret unarmed = Play.Place<Turret>("Turret", zombie.Position + new Vector2(1.5f, 0));
         unarmed.lifePoints = 0.06f;
         for (int i = 0; i < 30 && unarmed != null; i++) Play.Do("frames 60");
         Assert.True(unarmed == null);

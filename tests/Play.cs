@@ -45,6 +45,16 @@ static class Play
         Assert.True(DayMode.Get.gameObject.active);
     }
 
+    /// <summary>Builds a barricade or turret from its prefab and puts it on the map, as the build bar does.</summary>
+    public static T Place<T>(string prefab, Vector2 position) where T : Obstacle
+    {
+        T obstacle = ((GameObject)UnityEngine.Object.Instantiate(Level.LoadResource("Prefabs/" + prefab))).GetComponent<T>();
+        obstacle.Position = position;
+        obstacle.addToLevel();
+        obstacle.InitializeComponents();
+        return obstacle;
+    }
+
     /// <summary>Runs the start's commands; an exception in the game fails the test.</summary>
     public static void Do(params string[] commands)
     {

@@ -123,12 +123,8 @@ public class RuleTests
     {
         Play.StartLevel();
         Level level = Level.Get;
-        WoodenObstacle wooden = ((GameObject)Object.Instantiate(Level.LoadResource("Prefabs/WoodenObstacle"))).GetComponent<WoodenObstacle>();
-        wooden.Position = new Vector2(5.5f, 5.5f);
-        wooden.addToLevel();
-        Turret turret = ((GameObject)Object.Instantiate(Level.LoadResource("Prefabs/Turret"))).GetComponent<Turret>();
-        turret.Position = new Vector2(5.5f, 20.5f);
-        turret.addToLevel();
+        WoodenObstacle wooden = Play.Place<WoodenObstacle>("WoodenObstacle", new Vector2(5.5f, 5.5f));
+        Turret turret = Play.Place<Turret>("Turret", new Vector2(5.5f, 20.5f));
         Play.Do("frames 1");
         Assert.Contains(wooden, level.getPossibleCollisions(new Vector2(6.9f, 4.1f)));
         Assert.DoesNotContain(wooden, level.getPossibleCollisions(new Vector2(7.1f, 5.5f)));

@@ -94,10 +94,7 @@ public class StoreTests
         Assert.Equal(1, uzi.available);
         Assert.Contains("text \"x\"", Play.Screen());
 
-        Turret turret = ((GameObject)Object.Instantiate(Level.LoadResource("Prefabs/Turret"))).GetComponent<Turret>();
-        turret.Position = new Vector2(10.5f, 10.5f);
-        turret.addToLevel();
-        turret.InitializeComponents();
+        Turret turret = Play.Place<Turret>("Turret", new Vector2(10.5f, 10.5f));
         turret.mountWeapon(Weapon.Uzi, true);
         Assert.Equal(0, uzi.available);
         turret.getHit(5, Vector3.zero, Vector3.zero);
