@@ -69,7 +69,7 @@ namespace UnityEngine
             if (loaded.TryGetValue(path, out resource)) return resource;
             string file;
             if (!Files().TryGetValue(path, out file)) return null;
-            string name = Path.ChangeExtension(file.Substring(Engine.ResourcesPath.Length + 1), null).Replace('\\', '/');
+            string name = ResourceName(file);
             if (file.EndsWith(".png", StringComparison.OrdinalIgnoreCase))
             {
                 byte[] header = new byte[24];
@@ -95,8 +95,14 @@ namespace UnityEngine
             files = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             if (Directory.Exists(Engine.ResourcesPath))
                 foreach (string file in Directory.GetFiles(Engine.ResourcesPath, "*", SearchOption.AllDirectories))
-                    files[Path.ChangeExtension(file.Substring(Engine.ResourcesPath.Length + 1), null).Replace('\\', '/')] = file;
+                    files[ResourceName(file)] = file;
             return files;
+        }
+
+        // A file's path under Resources, without extension, with forward slashes.
+        private static string ResourceName(string file)
+        {
+            return Path.ChangeExtension(file.Substring(Engine.ResourcesPath.Length + 1), null).Replace('\\', '/');
         }
     }
 
