@@ -106,6 +106,7 @@ public class GameOverTests
     public void BestScoreAndSettingsLastBetweenRuns()
     {
         Play.Start();
+        PlayerPrefs.SetInt("BestScore", 1);
         Play.Do("frames 2");
         Play.Click("GUI/MainMenu_Btn_02");
         Play.Click(Engine.Drawn.Last(d => d.texture == "GUI/Right"));
@@ -114,7 +115,7 @@ public class GameOverTests
         Play.Do("frames 500");
         Play.Fight(900);
         int best = NightMode.bestScore;
-        Assert.True(best > 0);
+        Assert.True(best > 1);
         Engine.Quit();
 
         Play.Start("MainMenu", Play.Prefs);

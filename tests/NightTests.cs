@@ -26,7 +26,16 @@ public class NightTests
     public void FirstGameRunsTheTutorialPicturesBeforeZombiesCome()
     {
         Play.StartLevel(0);
-        Play.Do("frames 60");
+        Play.Do("frames 200");
+        Assert.Contains("GUI/tutorial1", Play.Screen());
+        // Each step waits for its task: move right, up, left-down; shoot right, up; shoot left moving up, right moving left.
+        string[] tasks = { "key D", "key W", "key A|key S", "mouse 900 349|down", "mouse 512 50|down", "key W|mouse 100 349|down", "key A|mouse 900 349|down" };
+        for (int i = 0; i < tasks.Length; i++)
+        {
+            Assert.Equal(i, NightMode.Get.tutorialStep);
+            Play.Do(tasks[i].Split('|'));
+            Play.Do("frames 100", "up", "keyup W", "keyup A", "keyup S", "keyup D");
+        }
         Assert.Contains("GUI/tutorial4", Play.Screen());
         Assert.Empty(Level.Get.Enemies);
         Play.Do("frames 400");

@@ -294,40 +294,57 @@ public class NightMode : GameMode {
 		if (this.tutorialStep == 0) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowRight, vector + new Vector2(20f, 0f), vector + new Vector2(80f, 0f));
 			this.showTutorialText(0, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
-			this.NextTutorialStep();
+			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), 0f) < 0.7853982f);
+			if (this.taskDone && flag) {
+				this.NextTutorialStep();
+			}
 		}
 		if (this.tutorialStep == 1) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowUp, vector + new Vector2(0f, -20f), vector + new Vector2(0f, -80f));
 			this.showTutorialText(0, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
-			this.NextTutorialStep();
+			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), -1.5707964f) < 0.7853982f);
+			if (this.taskDone && flag) {
+				this.NextTutorialStep();
+			}
 		}
 		if (this.tutorialStep == 2) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowLeftDown, vector + new Vector2(-10f, 10f), vector + new Vector2(-70f, 70f));
 			this.showTutorialText(0, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
-			this.NextTutorialStep();
+			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), 2.3561945f) < 0.7853982f);
+			if (this.taskDone && flag) {
+				this.NextTutorialStep();
+			}
 		}
 		if (this.tutorialStep == 3) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowRight2, vector2 + new Vector2(20f, 0f), vector2 + new Vector2(80f, 0f));
 			this.showTutorialText(1, new Vector2(-20f, 70f), D2Element.HorizontalAlignmentType.Right, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 0f) < 0.7853982f);
-			this.NextTutorialStep();
+			if (this.taskDone && flag) {
+				this.NextTutorialStep();
+			}
 		} else if (this.tutorialStep == 4) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowUp2, vector2 + new Vector2(0f, -20f), vector2 + new Vector2(0f, -80f));
 			this.showTutorialText(1, new Vector2(-20f, 70f), D2Element.HorizontalAlignmentType.Right, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), -1.5707964f) < 0.7853982f);
-			this.NextTutorialStep();
+			if (this.taskDone && flag) {
+				this.NextTutorialStep();
+			}
 		} else if (this.tutorialStep == 5) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowUp, vector + new Vector2(0f, -20f), vector + new Vector2(0f, -80f));
 			this.animMarker(Level.Get.levelUI.tutorialArrowLeft2, vector2 + new Vector2(-20f, 0f), vector2 + new Vector2(-80f, 0f));
 			this.showTutorialText(2, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 3.1415927f) < 0.7853982f && Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), -1.5707964f) < 0.7853982f);
-			this.NextTutorialStep();
+			if (this.taskDone && flag) {
+				this.NextTutorialStep();
+			}
 		} else if (this.tutorialStep == 6) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowLeft, vector + new Vector2(-20f, 0f), vector + new Vector2(-80f, 0f));
 			this.animMarker(Level.Get.levelUI.tutorialArrowRight2, vector2 + new Vector2(20f, 0f), vector2 + new Vector2(80f, 0f));
 			this.showTutorialText(2, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 0f) < 0.7853982f && Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), 3.1415927f) < 0.7853982f);
-			this.NextTutorialStep();
+			if (this.taskDone && flag) {
+				this.NextTutorialStep();
+			}
 		}
 		if (this.tutorialStep == 7) {
 			this.showTutorialText(3, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
