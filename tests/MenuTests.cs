@@ -12,6 +12,8 @@ public class MenuTests
         string screen = Play.Screen();
         foreach (string image in new[] { "MainMenu_Front", "MainMenu_Logo", "Btn_Txt_Contact", "MainMenu_Btn_Txt_PlayGame", "MainMenu_Btn_Txt_Options" })
             Assert.Contains("GUI/" + image, screen);
+        // the Play button pulses, and its text with it
+        Assert.Equal(Engine.Drawn.Last(d => d.texture == "GUI/MainMenu_Btn_01").rect, Engine.Drawn.Last(d => d.texture == "GUI/MainMenu_Btn_Txt_PlayGame").rect);
         Assert.Contains(SoundManager.Get.AudioSources, source => source.isPlaying && source.clip == TheGame.Get.menuMusic);
         Assert.True(GameObject.Find("MenuBackground").transform.eulerAngles.z > 0);
     }

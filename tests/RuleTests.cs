@@ -88,6 +88,33 @@ public class RuleTests
     }
 
     [Fact]
+    public void AGroupsColourReachesItsTextAndItsChangesOutlastPostUpdate()
+    {
+        Play.Start();
+        D2Group panel = new D2Group(null);
+        new D2Text(panel, "1");
+        panel.PreUpdate();
+        panel.Color = new Color(1, 1, 1, 0);
+        panel.PostUpdate();
+        Assert.True(panel.hasChanged);
+        panel.PreUpdate();
+        GUI.BeginFrame();
+        panel.Draw(Vector2.zero);
+        Assert.Empty(Engine.Drawn);
+    }
+
+    [Fact]
+    public void BackKeyCountsOnceAPress()
+    {
+        Play.Start();
+        Play.Do("key Escape");
+        Controller.UpdateGestures();
+        Assert.True(Controller.BackPressed());
+        Controller.UpdateGestures();
+        Assert.False(Controller.BackPressed());
+    }
+
+    [Fact]
     public void ActionsFireOnlyForClicksWithinTheirRadius()
     {
         Play.Start();

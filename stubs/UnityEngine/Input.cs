@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        A, C, D, S, V, W, X, UpArrow, DownArrow, RightArrow, LeftArrow, LeftBracket, RightBracket, RightControl, LeftControl
+        A, C, D, S, V, W, X, UpArrow, DownArrow, RightArrow, LeftArrow, LeftBracket, RightBracket, RightControl, LeftControl, Escape
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

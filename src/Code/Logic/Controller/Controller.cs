@@ -181,6 +181,7 @@ public class Controller : MonoBehaviour
     public static void UpdateGestures()
     {
         wasPressingBack = isPressingBack;
+        isPressingBack = Input.GetKey(KeyCode.Escape);
         tapPosition = new Vector2(-1, -1);
         holdPosition = new Vector2(-1, -1);
         if (Input.touches.Length > 0)

@@ -339,7 +339,13 @@ public   abstract class D2Element
 
     public Color GetFinalColor()
     {
-        return Color.white;
+        Color color = Color.white;
+        if (parent != null)
+        {
+            color = parent.GetFinalColor();
+        }
+
+        return color * this.color * colorModifier;
     }
 
     public bool GetFinalFlip()
@@ -421,7 +427,7 @@ public   abstract class D2Element
 
         Color color = GetFinalColor();
 
-        colorDrawValue = Color.white;
+        colorDrawValue = color;
         
 
         sizeDrawValue = Size;

@@ -34,10 +34,13 @@ public  class D2Group : D2Element
 
     public override void PreUpdate()
     {
+        var drawValues = (positionDrawValue, scaleDrawValue, sizeDrawValue, rotationDrawValue, depthDrawValue, colorDrawValue, isFlippedDrawValue);
         base.PreUpdate();
+        // children are placed and tinted from these values: when they change, every child follows
+        bool drawValuesChanged = !drawValues.Equals((positionDrawValue, scaleDrawValue, sizeDrawValue, rotationDrawValue, depthDrawValue, colorDrawValue, isFlippedDrawValue));
         foreach (D2Element element in children)
         {
-            if (element.hasChanged)
+            if (element.hasChanged || drawValuesChanged)
             {
                 element.PreUpdate();
             }
@@ -46,7 +49,7 @@ public  class D2Group : D2Element
 
     public override void PostUpdate()
     {
-        base.PreUpdate();
+        base.PostUpdate();
         foreach (D2Element element in children)
         {
             element.PostUpdate();
