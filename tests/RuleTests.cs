@@ -143,6 +143,17 @@ public class RuleTests
         Assert.Equal(1.5f, CommonTools.blendToAngle(1, 2, 0.5f), 5);
         Assert.Equal(2f, CommonTools.blendToAngle(1, 2, 3), 5);
         Assert.Equal(8, CommonTools.positiveMod(-1, 9));
+        Assert.Equal(0, CommonTools.positiveMod(-9, 9));
+    }
+
+    [Fact]
+    public void IntsAreReadOneByOneUpToTheLast()
+    {
+        string reply = "7327 5 120";
+        Assert.Equal(7327, CommonTools.readInt(ref reply));
+        Assert.Equal(5, CommonTools.readInt(ref reply));
+        Assert.Equal(120, CommonTools.readInt(ref reply));
+        Assert.Equal("", reply);
     }
 
     [Fact]

@@ -96,7 +96,7 @@ public static class CommonTools{
 	
 	public static int positiveMod(int value, int divisor)
 	{
-		return value < 0 ? value % divisor + divisor : value % divisor;
+		return value < 0 ? (value % divisor + divisor) % divisor : value % divisor;
 	}
 	
 	public static Vector2 positionCenterIn(Vector2 outer, Vector2 inner)
@@ -111,8 +111,12 @@ public static class CommonTools{
 			aString = aString.Substring(1);
 		}
 		int len = aString.IndexOf(' ');
+		if(len < 0)
+		{
+			len = aString.Length;
+		}
 		string found = aString.Substring(0, len);
-		aString = aString.Substring(len + 1);
+		aString = aString.Substring(Math.Min(len + 1, aString.Length));
 		
 		return int.Parse(found, CultureInfo.InvariantCulture);
 	}
