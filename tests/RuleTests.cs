@@ -167,6 +167,7 @@ public class RuleTests
         Assert.Contains(wooden, level.getPossibleCollisions(new Vector2(6.9f, 4.1f)));
         Assert.DoesNotContain(wooden, level.getPossibleCollisions(new Vector2(7.1f, 5.5f)));
         Assert.Contains(wooden, level.getPossibleCollisions(new Vector2(9, 9), new Vector2(2, 2)));
+        Assert.Contains(wooden, level.getPossibleCollisions(new Vector2(5.5f, 5.5f), new Vector2(5.5f, 5.5f)));
         Assert.True(level.lineContainsObstacles(new Vector2(5.5f, 1), new Vector2(5.5f, 10)));
         Assert.False(level.lineContainsObstacles(new Vector2(7.5f, 1), new Vector2(7.5f, 10)));
         Assert.False(level.lineContainsObstacles(new Vector2(5.5f, 18), new Vector2(5.5f, 23)));
@@ -176,5 +177,8 @@ public class RuleTests
         wooden.getHit(10, Vector3.zero, Vector3.zero);
         Assert.False(level.lineContainsObstacles(new Vector2(5.5f, 1), new Vector2(5.5f, 10)));
         Assert.True(level.canPlaceItem(new Vector2(5.2f, 5.9f)));
+        level.clear();
+        Play.Do("frames 1");
+        Assert.Null(GameObject.Find("Turret(Clone)"));
     }
 }

@@ -257,7 +257,7 @@ public class Level : MonoBehaviour {
         possibleCollisionSearchID++;
 
         float distance = Vector2.Distance(startPoint, endPoint);
-        int n = (int) System.Math.Ceiling(distance);
+        int n = (int) System.Math.Max(1, System.Math.Ceiling(distance));
         for (int i = 0; i <= n; i++) {
             Vector2 point = startPoint + ((float) i / (float) n) * (endPoint - startPoint);
             for (int x = (int) point.x - 1; x <= (int) point.x + 1; x++) {
@@ -511,7 +511,7 @@ public class Level : MonoBehaviour {
         Enemies.Clear();
         foreach (Obstacle obstacle in Obstacles) {
             obstacle.MarkedForRemove = true;
-            Destroy(obstacle);
+            Destroy(obstacle.gameObject);
         }
         Obstacles.Clear();
         addToCollisionGrid(streetLight, streetLight.Position.floor());
