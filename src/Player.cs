@@ -183,7 +183,7 @@ public class Player : Character, IWeaponHandler {
 
     public override void getHit(float damage, Vector3 hitDirection, Vector3 hitPosition) {
         base.getHit (damage, hitDirection, hitPosition);
-        TheGame.achievements [2].canReceive = false;
+        TheGame.achievements[(int)TheGame.AchievementID.no_damage].canReceive = false;
 		if(!IsDead && damage > 0 && lastHitSoundTime > 0.15f) {
 			SoundManager.Get.playSingleSound(Level.Get.hitSound, 1.0f);
 			lastHitSoundTime = 0;

@@ -184,7 +184,7 @@ public void playShootSound() {
 				Store.Get.removeItem (Store.Get.findItemIndex (getWeaponId (), Store.StoreItem.ItemType.Weapon), true);
 			} else {
 				pistolClipsUsed++;
-				if (pistolClipsUsed > 5) TheGame.achievements [6].canReceive = false;
+				if (pistolClipsUsed > 5) TheGame.achievements[(int)TheGame.AchievementID.perfect].canReceive = false;
 			}
         }
     }

@@ -287,7 +287,7 @@ public class BuildUI : UIMenuComponent
 						else if(Level.Get.canPlaceItem(itemUnderMouse))
 						{
 							MenuUI.ItemSelected();
-							TheGame.achievements[1].canReceive = false;							
+							TheGame.achievements[(int)TheGame.AchievementID.no_barricades].canReceive = false;							
 							Obstacle newObstacle = null;
 							
 							if(item.itemType == Store.StoreItem.ItemType.Obstacle)
@@ -342,7 +342,7 @@ public class BuildUI : UIMenuComponent
 		
 		if(extendedoGuns >= 4)
 		{
-			TheGame.achievements[8].conditionMet = true;
+			TheGame.achievements[(int)TheGame.AchievementID.turrets].conditionMet = true;
 		}
 	}
 	

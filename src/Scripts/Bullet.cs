@@ -159,12 +159,12 @@ public abstract class Bullet : ZENRITORGameObject
         
         if(this is SniperRifleBullet && enemiesKilled >= 8)
         {
-            TheGame.achievements[3].conditionMet = true;
+            TheGame.achievements[(int)TheGame.AchievementID.sniper].conditionMet = true;
         }
         
         if(enemiesKilledWithShotgun >= 300)
         {
-            TheGame.achievements[5].conditionMet = true;
+            TheGame.achievements[(int)TheGame.AchievementID.shotgun].conditionMet = true;
         }
     }
 
@@ -257,7 +257,7 @@ public abstract class Bullet : ZENRITORGameObject
 
             if(enemiesKilled >= 8)
             {
-                TheGame.achievements[4].conditionMet = true;
+                TheGame.achievements[(int)TheGame.AchievementID.rocket].conditionMet = true;
             }
 
             Vector3 position = Position.toVector3(ZPosition);

@@ -56,15 +56,15 @@ public class DayMode : GameMode {
 			item.wasPurchased = false;
 		}
 		
-		Store.StoreItem turret = Store.Get.findItem(11, Store.StoreItem.ItemType.Weapon);
-		turret.available = 99;
-		turret.availableAmmo = 99999999;
-		turret.wasPurchased = true;
+		Store.StoreItem pistol = Store.Get.findItem(Weapon.Pistol, Store.StoreItem.ItemType.Weapon);
+		pistol.available = 99;
+		pistol.availableAmmo = 99999999;
+		pistol.wasPurchased = true;
 		
-		Store.StoreItem gun = Store.Get.findItem(3, Store.StoreItem.ItemType.Weapon);
-		gun.available = 99;
-		gun.availableAmmo = 99999999;
-		gun.wasPurchased = true;
+		Store.StoreItem flamethrower = Store.Get.findItem(Weapon.Flamethrower, Store.StoreItem.ItemType.Weapon);
+		flamethrower.available = 99;
+		flamethrower.availableAmmo = 99999999;
+		flamethrower.wasPurchased = true;
 		
 		Store.Get.Score = 0;
 		Store.Get.Killed = 0;
@@ -260,7 +260,7 @@ public class DayMode : GameMode {
 		GameObject.Find("StreetLight").GetComponent<OTSprite>().frameIndex = 5;
 		GameObject.Find("StreetLight-1").GetComponent<OTSprite>().frameIndex = 6;
 		
-		TheGame.achievements[6].canReceive = false;
+		TheGame.achievements[(int)TheGame.AchievementID.perfect].canReceive = false;
 		Level.Get.Player.IsArmed = false;
 		
 		

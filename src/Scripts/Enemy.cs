@@ -149,7 +149,7 @@ public class Enemy : Character {
 							}
 							collidedObject.getHit(collidedObject is Enemy ?  damage * 10 : damage * 3, Vector3.zero, Vector3.zero);
 							if (collidedObject is Enemy && !wasInstaKilled && ((Enemy) collidedObject).IsDead && ((Enemy)collidedObject).type == EnemyType.Exploding) {
-								TheGame.achievements[7].conditionMet = true;
+								TheGame.achievements[(int)TheGame.AchievementID.explosive].conditionMet = true;
 							}
 						}
 					}
@@ -210,8 +210,7 @@ public class Enemy : Character {
 		if (timeLeftForTargetUpdate < 0 && type != EnemyType.Tutorial) {
 			timeLeftForTargetUpdate = UnityEngine.Random.value + 1;
 			findTarget();
-			int denominator = 40;
-			float extraSpeedChance = baseExtraSpeedChance * (1 + (1 - (Level.Get.Enemies.Count / denominator)));
+			float extraSpeedChance = baseExtraSpeedChance * (1 + (1 - (Level.Get.Enemies.Count / NightMode.maxSimultaneousEnemies)));
 			if (UnityEngine.Random.value < extraSpeedChance && target != null) {
 				extraSpeedTimeLeft = 4f + UnityEngine.Random.value * 4f;
 				extraSpeed = 1.5f;
@@ -392,7 +391,7 @@ public class Enemy : Character {
 				bool hasWeaponsAbleToCarry = false;
 				foreach (Store.StoreItem storeItem in Store.Get.Items) {
 					if (storeItem.itemType == Store.StoreItem.ItemType.Weapon) {
-						if (storeItem.id != 11 && storeItem.wasPurchased) {
+						if (storeItem.id != Weapon.Pistol && storeItem.wasPurchased) {
 							hasWeaponsAbleToCarry = true;
 						}
 					}

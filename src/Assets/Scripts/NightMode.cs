@@ -157,21 +157,21 @@ public class NightMode : GameMode {
 		if (flag && this.releasedEnemies == this.totalEnemiesToRelease) {
 			this.enemiesDeadTime += deltaTime;
 			if (this.currentNight == 6) {
-				TheGame.achievements[0].conditionMet = true;
+				TheGame.achievements[(int)TheGame.AchievementID.no_buying].conditionMet = true;
 			}
 			if (this.currentNight == 10) {
-				TheGame.achievements[1].conditionMet = true;
+				TheGame.achievements[(int)TheGame.AchievementID.no_barricades].conditionMet = true;
 			}
 			if (this.currentNight == 10) {
-				TheGame.achievements[2].conditionMet = true;
+				TheGame.achievements[(int)TheGame.AchievementID.no_damage].conditionMet = true;
 			}
 			if (this.currentNight == 1) {
-				TheGame.achievements[6].conditionMet = true;
+				TheGame.achievements[(int)TheGame.AchievementID.perfect].conditionMet = true;
 			}
 		}
-		bool flag2 = Level.Get.Enemies.Count < 40 && this.tutorialStep == -1;
+		bool flag2 = Level.Get.Enemies.Count < maxSimultaneousEnemies && this.tutorialStep == -1;
 		this.lastEnemyReleasedTime += deltaTime;
-		if (flag2 && this.nightDurationTime > this.startReleasingZombiesTime && this.releasedEnemies < this.totalEnemiesToRelease && this.lastEnemyReleasedTime >= this.timeToReleaseAllEnemies / (float) this.totalEnemiesToRelease) {
+		if (flag2 && this.nightDurationTime > this.startReleasingZombiesTime && this.releasedEnemies < this.totalEnemiesToRelease && this.lastEnemyReleasedTime >= this.timeToReleaseAllEnemies / this.totalEnemiesToRelease) {
 			this.lastEnemyReleasedTime = 0f;
 			this.releasedEnemies++;
 			this.createEnemy(-1);
@@ -223,25 +223,25 @@ public class NightMode : GameMode {
 			this.extraControlsDisplayedTime += deltaTime;
 		}
 		if (Store.Get.Score >= 10000) {
-			TheGame.achievements[9].conditionMet = true;
+			TheGame.achievements[(int)TheGame.AchievementID.score1].conditionMet = true;
 		}
 		if (Store.Get.Score >= 30000) {
-			TheGame.achievements[10].conditionMet = true;
+			TheGame.achievements[(int)TheGame.AchievementID.score2].conditionMet = true;
 		}
 		if (Store.Get.Score >= 80000) {
-			TheGame.achievements[11].conditionMet = true;
+			TheGame.achievements[(int)TheGame.AchievementID.score3].conditionMet = true;
 		}
 		if (Store.Get.Score >= 150000) {
-			TheGame.achievements[12].conditionMet = true;
+			TheGame.achievements[(int)TheGame.AchievementID.score4].conditionMet = true;
 		}
 		if (Store.Get.Score >= 250000) {
-			TheGame.achievements[13].conditionMet = true;
+			TheGame.achievements[(int)TheGame.AchievementID.score5].conditionMet = true;
 		}
 		if (Store.Get.Score >= 500000) {
-			TheGame.achievements[14].conditionMet = true;
+			TheGame.achievements[(int)TheGame.AchievementID.score6].conditionMet = true;
 		}
 		if (Store.Get.Score >= 1000000) {
-			TheGame.achievements[15].conditionMet = true;
+			TheGame.achievements[(int)TheGame.AchievementID.score7].conditionMet = true;
 		}
 	}
 
@@ -294,7 +294,7 @@ public class NightMode : GameMode {
 		if (this.tutorialStep == 0) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowRight, vector + new Vector2(20f, 0f), vector + new Vector2(80f, 0f));
 			this.showTutorialText(0, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
-			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), 0f) < 0.7853982f);
+			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), 0f) < CommonTools.PI / 4);
 			if (this.taskDone && flag) {
 				this.NextTutorialStep();
 			}
@@ -302,7 +302,7 @@ public class NightMode : GameMode {
 		if (this.tutorialStep == 1) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowUp, vector + new Vector2(0f, -20f), vector + new Vector2(0f, -80f));
 			this.showTutorialText(0, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
-			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), -1.5707964f) < 0.7853982f);
+			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), -CommonTools.PI / 2) < CommonTools.PI / 4);
 			if (this.taskDone && flag) {
 				this.NextTutorialStep();
 			}
@@ -310,7 +310,7 @@ public class NightMode : GameMode {
 		if (this.tutorialStep == 2) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowLeftDown, vector + new Vector2(-10f, 10f), vector + new Vector2(-70f, 70f));
 			this.showTutorialText(0, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
-			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), 2.3561945f) < 0.7853982f);
+			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), CommonTools.PI * 3 / 4) < CommonTools.PI / 4);
 			if (this.taskDone && flag) {
 				this.NextTutorialStep();
 			}
@@ -318,14 +318,14 @@ public class NightMode : GameMode {
 		if (this.tutorialStep == 3) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowRight2, vector2 + new Vector2(20f, 0f), vector2 + new Vector2(80f, 0f));
 			this.showTutorialText(1, new Vector2(-20f, 70f), D2Element.HorizontalAlignmentType.Right, D2Element.VerticalAlignmentType.Top);
-			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 0f) < 0.7853982f);
+			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 0f) < CommonTools.PI / 4);
 			if (this.taskDone && flag) {
 				this.NextTutorialStep();
 			}
 		} else if (this.tutorialStep == 4) {
 			this.animMarker(Level.Get.levelUI.tutorialArrowUp2, vector2 + new Vector2(0f, -20f), vector2 + new Vector2(0f, -80f));
 			this.showTutorialText(1, new Vector2(-20f, 70f), D2Element.HorizontalAlignmentType.Right, D2Element.VerticalAlignmentType.Top);
-			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), -1.5707964f) < 0.7853982f);
+			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), -CommonTools.PI / 2) < CommonTools.PI / 4);
 			if (this.taskDone && flag) {
 				this.NextTutorialStep();
 			}
@@ -333,7 +333,7 @@ public class NightMode : GameMode {
 			this.animMarker(Level.Get.levelUI.tutorialArrowUp, vector + new Vector2(0f, -20f), vector + new Vector2(0f, -80f));
 			this.animMarker(Level.Get.levelUI.tutorialArrowLeft2, vector2 + new Vector2(-20f, 0f), vector2 + new Vector2(-80f, 0f));
 			this.showTutorialText(2, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
-			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 3.1415927f) < 0.7853982f && Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), -1.5707964f) < 0.7853982f);
+			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), CommonTools.PI) < CommonTools.PI / 4 && Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), -CommonTools.PI / 2) < CommonTools.PI / 4);
 			if (this.taskDone && flag) {
 				this.NextTutorialStep();
 			}
@@ -341,7 +341,7 @@ public class NightMode : GameMode {
 			this.animMarker(Level.Get.levelUI.tutorialArrowLeft, vector + new Vector2(-20f, 0f), vector + new Vector2(-80f, 0f));
 			this.animMarker(Level.Get.levelUI.tutorialArrowRight2, vector2 + new Vector2(20f, 0f), vector2 + new Vector2(80f, 0f));
 			this.showTutorialText(2, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
-			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 0f) < 0.7853982f && Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), 3.1415927f) < 0.7853982f);
+			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 0f) < CommonTools.PI / 4 && Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), CommonTools.PI) < CommonTools.PI / 4);
 			if (this.taskDone && flag) {
 				this.NextTutorialStep();
 			}

@@ -9,7 +9,7 @@ public class Flamethrower : ShootingWeapon {
         effectiveRange = 4;
         reloadTime = 3;
         Accuracy = 0.4f;
-        id = 3;
+        id = Weapon.Flamethrower;
         outPosition = new Vector3(-0.7f, 0.055f, 0);
         outPosition2 = new Vector3(-0.7f, 0.0f, 0);
         shootParticleOffsetScale = 5.5f;

@@ -27,7 +27,7 @@ public class Laser : ShootingWeapon
         this.Accuracy = 0f;
         this.effectiveRange = 40f;
         this.IsShootSoundContinuous = true;
-        this.id = 4;
+        this.id = Weapon.Laser;
         this.outPosition = new Vector3(-0.6f, 0.055f, 0.0f);
         this.outPosition2 = new Vector3(-0.6f, 0.0f, 0f);
     }

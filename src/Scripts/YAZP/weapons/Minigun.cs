@@ -26,7 +26,7 @@ public class Minigun : ShootingWeapon
         this.doCreateSmokeOnShoot = true;
         this.effectiveRange = 9f;
         this.IsShootSoundContinuous = false;
-        this.id = 5;
+        this.id = Weapon.Minigun;
         this.outPosition = new Vector3(-0.6f, 0.055f, 0.0f);
         this.outPosition2 = new Vector3(-0.6f, 0.0f, 0f);
     }

@@ -15,7 +15,7 @@ public class Pistol : ShootingWeapon
     public Pistol()
         : base()
     {
-        this.id = 11;
+        this.id = Weapon.Pistol;
         this.ammoPerShoot = 0.13f;
         this.cooldownTime = 0.2f;
         this.shootFlashEnabled = true;

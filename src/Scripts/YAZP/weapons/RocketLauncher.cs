@@ -20,7 +20,7 @@ public class RocketLauncher : ShootingWeapon
         this.cooldownTime = 0.2f;
         this.effectiveRange = 16f;
         this.reloadTime = 5.7f;
-        this.id = 6;
+        this.id = Weapon.RocketLauncher;
         this.outPosition = new Vector3(-0.6f,0.055f,0.0f);
         this.outPosition2 = new Vector3(-0.6f, 0.0f, 0f);
     }

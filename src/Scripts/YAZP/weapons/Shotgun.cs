@@ -25,7 +25,7 @@ public class Shotgun : ShootingWeapon
         this.doCreateSmokeOnShoot = true;
         this.smokeOnShootSize = 4;
         this.effectiveRange = 6f;
-        this.id = 7;
+        this.id = Weapon.Shotgun;
         this.outPosition = new Vector3(-0.66f, 0.065f, 0.0f);
         this.outPosition2 = new Vector3(-0.66f, 0.0f, 0f);
     }

@@ -20,7 +20,7 @@ public class SniperRifle : ShootingWeapon
         this.Accuracy = 0f;
         this.doCreateSmokeOnShoot = true;
         this.effectiveRange = 40f;
-        this.id = 8;
+        this.id = Weapon.SniperRifle;
         this.outPosition = new Vector3(-0.6f,0.055f,0.0f);
         this.outPosition2 = new Vector3(-0.6f, 0.0f, 0f);
     }

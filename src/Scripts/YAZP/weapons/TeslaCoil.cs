@@ -11,7 +11,7 @@ public class TeslaCoil : ShootingWeapon
 {
     private const int numRayPoints = 5;
     private List<OTSprite> rayParts = new List<OTSprite>();
-    private Vector2[] rayPoints = new Vector2[5];
+    private Vector2[] rayPoints = new Vector2[numRayPoints];
 	
 	private bool enabled = false;
     private bool wasEnabled = false;
@@ -28,7 +28,7 @@ public class TeslaCoil : ShootingWeapon
         this.reloadTime = 2.7f;
         this.effectiveRange = 4f;
         this.IsShootSoundContinuous = true;
-        this.id = 9;
+        this.id = Weapon.TeslaCoil;
     }
 	
 	/// <summary>

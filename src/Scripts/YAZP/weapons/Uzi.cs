@@ -13,7 +13,7 @@ public class Uzi : ShootingWeapon
     public Uzi()
         : base()
     {
-        this.id = 14;
+        this.id = Weapon.Uzi;
         this.ammoPerShoot = 0.06f;
         this.cooldownTime = 0.06f;
         this.Accuracy = 0.25f;
