@@ -131,12 +131,12 @@ public class NightMode : GameMode {
 		SoundManager.Get.setClipSoundVolume(Level.Get.ingameMusic, 0.8f);
 		float deltaTime = Time.deltaTime;
 		this.nightDurationTime += deltaTime;
-		float num = (TheGame.Get.IsFinal ? 3f : 3f);
-		if (this.nightDurationTime < num && this.currentNight > 1) {
+		float musicFadeTime = (TheGame.Get.IsFinal ? 3f : 3f);
+		if (this.nightDurationTime < musicFadeTime && this.currentNight > 1) {
 			SoundManager.Get.playContinuousSound(TheGame.Get.menuMusic, 0.8f);
-			SoundManager.Get.setClipSoundVolume(TheGame.Get.menuMusic, 1f - this.nightDurationTime / num);
-			SoundManager.Get.setClipSoundVolume(Level.Get.ingameMusic, this.nightDurationTime / num);
-			GameObject.Find("Night").GetComponent<DrawableObject>().Transparency = this.nightDurationTime / num;
+			SoundManager.Get.setClipSoundVolume(TheGame.Get.menuMusic, 1f - this.nightDurationTime / musicFadeTime);
+			SoundManager.Get.setClipSoundVolume(Level.Get.ingameMusic, this.nightDurationTime / musicFadeTime);
+			GameObject.Find("Night").GetComponent<DrawableObject>().Transparency = this.nightDurationTime / musicFadeTime;
 		}
 		if (this.nightDurationTime > 3f) {
 			if (!this.nightModeMusicPlayed) {
@@ -148,13 +148,13 @@ public class NightMode : GameMode {
 			this.scoreImproved = true;
 		}
 		this.showThresholdTimeLeft -= deltaTime;
-		bool flag = true;
+		bool allEnemiesDead = true;
 		for (int i = 0; i < Level.Get.Enemies.Count; i++) {
 			if (!Level.Get.Enemies[i].IsDead) {
-				flag = false;
+				allEnemiesDead = false;
 			}
 		}
-		if (flag && this.releasedEnemies == this.totalEnemiesToRelease) {
+		if (allEnemiesDead && this.releasedEnemies == this.totalEnemiesToRelease) {
 			this.enemiesDeadTime += deltaTime;
 			if (this.currentNight == 6) {
 				TheGame.achievements[(int)TheGame.AchievementID.no_buying].conditionMet = true;
@@ -169,9 +169,9 @@ public class NightMode : GameMode {
 				TheGame.achievements[(int)TheGame.AchievementID.perfect].conditionMet = true;
 			}
 		}
-		bool flag2 = Level.Get.Enemies.Count < maxSimultaneousEnemies && this.tutorialStep == -1;
+		bool canReleaseEnemy = Level.Get.Enemies.Count < maxSimultaneousEnemies && this.tutorialStep == -1;
 		this.lastEnemyReleasedTime += deltaTime;
-		if (flag2 && this.nightDurationTime > this.startReleasingZombiesTime && this.releasedEnemies < this.totalEnemiesToRelease && this.lastEnemyReleasedTime >= this.timeToReleaseAllEnemies / this.totalEnemiesToRelease) {
+		if (canReleaseEnemy && this.nightDurationTime > this.startReleasingZombiesTime && this.releasedEnemies < this.totalEnemiesToRelease && this.lastEnemyReleasedTime >= this.timeToReleaseAllEnemies / this.totalEnemiesToRelease) {
 			this.lastEnemyReleasedTime = 0f;
 			this.releasedEnemies++;
 			this.createEnemy(-1);
@@ -185,9 +185,9 @@ public class NightMode : GameMode {
 		if (Level.Get.Player.IsDead) {
 			GameOverMode.Get.start();
 		}
-		float num2 = 2f;
-		if (this.enemiesDeadTime > num2) {
-			if (this.enemiesDeadTime > num2 + 1f && !this.hasAdBeedCounted && !TheGame.hasPremium) {
+		float fadeDelay = 2f;
+		if (this.enemiesDeadTime > fadeDelay) {
+			if (this.enemiesDeadTime > fadeDelay + 1f && !this.hasAdBeedCounted && !TheGame.hasPremium) {
 				this.hasAdBeedCounted = true;
 				NightMode.nightsUntilAd--;
 				if (NightMode.nightsUntilAd <= 0) {
@@ -195,13 +195,13 @@ public class NightMode : GameMode {
 					NightMode.nightsUntilAd = UnityEngine.Random.Range(TheGame.adRangeMin, TheGame.adRangeMax);
 				}
 			}
-			float num3 = (this.enemiesDeadTime - num2) / num;
+			float dayFade = (this.enemiesDeadTime - fadeDelay) / musicFadeTime;
 			SoundManager.Get.playContinuousSound(TheGame.Get.menuMusic, 0.8f);
-			SoundManager.Get.setClipSoundVolume(TheGame.Get.menuMusic, num3);
-			SoundManager.Get.setClipSoundVolume(Level.Get.ingameMusic, 1f - num3);
-			GameObject.Find("Night").GetComponent<DrawableObject>().Transparency = 1f - num3;
+			SoundManager.Get.setClipSoundVolume(TheGame.Get.menuMusic, dayFade);
+			SoundManager.Get.setClipSoundVolume(Level.Get.ingameMusic, 1f - dayFade);
+			GameObject.Find("Night").GetComponent<DrawableObject>().Transparency = 1f - dayFade;
 		}
-		if (this.enemiesDeadTime >= num + num2 && !Level.Get.Player.IsDead && this.showThresholdTimeLeft <= 0f) {
+		if (this.enemiesDeadTime >= musicFadeTime + fadeDelay && !Level.Get.Player.IsDead && this.showThresholdTimeLeft <= 0f) {
 			this.previousNightEndWeapon = Level.Get.Player.currentWeapon;
 			Level.Get.Player.changeWeapon(-this.previousNightEndWeapon);
 			Level.Get.levelUI.HideFloatingStrings();
@@ -212,7 +212,7 @@ public class NightMode : GameMode {
 		if (this.tutorialStep != -1) {
 			this.updateTutorial(deltaTime);
 		}
-		if (!TheGame.wasWeaponTutorialShown && Store.Get.HasBoughtOtherWeapon && !flag) {
+		if (!TheGame.wasWeaponTutorialShown && Store.Get.HasBoughtOtherWeapon && !allEnemiesDead) {
 			this.showTutorialText(7, new Vector2(0f, -125f), D2Element.HorizontalAlignmentType.Center, D2Element.VerticalAlignmentType.Bottom);
 			if (Level.Get.Player.currentWeapon > 0) {
 				TheGame.wasWeaponTutorialShown = true;
@@ -250,8 +250,8 @@ public class NightMode : GameMode {
 			this.tutorialTime = 0f;
 		}
 		marker.IsHidden = false;
-		float num = Mathf.Pow(this.tutorialTime / 1f, 0.85f);
-		marker.Position = new Vector2(Mathf.Lerp(directionFrom.x, directionTo.x, Math.Min(num, 1f)), Mathf.Lerp(directionFrom.y, directionTo.y, Math.Min(num, 1f)));
+		float progress = Mathf.Pow(this.tutorialTime / 1f, 0.85f);
+		marker.Position = new Vector2(Mathf.Lerp(directionFrom.x, directionTo.x, Math.Min(progress, 1f)), Mathf.Lerp(directionFrom.y, directionTo.y, Math.Min(progress, 1f)));
 		if (this.tutorialTime > 1.3f) {
 			marker.Position = new Vector2(-99999f, -99999f);
 		}
@@ -288,61 +288,61 @@ public class NightMode : GameMode {
 		Level.Get.levelUI.tutorialArrowRight2.IsHidden = true;
 		this.tutorialTime += time;
 		this.currentTutorialStepTime += time;
-		bool flag = this.tutorialTime > 1.4f;
-		Vector2 vector = new Vector2(-40f, 20f);
-		Vector2 vector2 = new Vector2(45f, 20f);
+		bool arrowSwingDone = this.tutorialTime > 1.4f;
+		Vector2 moveArrowOrigin = new Vector2(-40f, 20f);
+		Vector2 shootArrowOrigin = new Vector2(45f, 20f);
 		if (this.tutorialStep == 0) {
-			this.animMarker(Level.Get.levelUI.tutorialArrowRight, vector + new Vector2(20f, 0f), vector + new Vector2(80f, 0f));
+			this.animMarker(Level.Get.levelUI.tutorialArrowRight, moveArrowOrigin + new Vector2(20f, 0f), moveArrowOrigin + new Vector2(80f, 0f));
 			this.showTutorialText(0, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), 0f) < CommonTools.PI / 4);
-			if (this.taskDone && flag) {
+			if (this.taskDone && arrowSwingDone) {
 				this.NextTutorialStep();
 			}
 		}
 		if (this.tutorialStep == 1) {
-			this.animMarker(Level.Get.levelUI.tutorialArrowUp, vector + new Vector2(0f, -20f), vector + new Vector2(0f, -80f));
+			this.animMarker(Level.Get.levelUI.tutorialArrowUp, moveArrowOrigin + new Vector2(0f, -20f), moveArrowOrigin + new Vector2(0f, -80f));
 			this.showTutorialText(0, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), -CommonTools.PI / 2) < CommonTools.PI / 4);
-			if (this.taskDone && flag) {
+			if (this.taskDone && arrowSwingDone) {
 				this.NextTutorialStep();
 			}
 		}
 		if (this.tutorialStep == 2) {
-			this.animMarker(Level.Get.levelUI.tutorialArrowLeftDown, vector + new Vector2(-10f, 10f), vector + new Vector2(-70f, 70f));
+			this.animMarker(Level.Get.levelUI.tutorialArrowLeftDown, moveArrowOrigin + new Vector2(-10f, 10f), moveArrowOrigin + new Vector2(-70f, 70f));
 			this.showTutorialText(0, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), CommonTools.PI * 3 / 4) < CommonTools.PI / 4);
-			if (this.taskDone && flag) {
+			if (this.taskDone && arrowSwingDone) {
 				this.NextTutorialStep();
 			}
 		}
 		if (this.tutorialStep == 3) {
-			this.animMarker(Level.Get.levelUI.tutorialArrowRight2, vector2 + new Vector2(20f, 0f), vector2 + new Vector2(80f, 0f));
+			this.animMarker(Level.Get.levelUI.tutorialArrowRight2, shootArrowOrigin + new Vector2(20f, 0f), shootArrowOrigin + new Vector2(80f, 0f));
 			this.showTutorialText(1, new Vector2(-20f, 70f), D2Element.HorizontalAlignmentType.Right, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 0f) < CommonTools.PI / 4);
-			if (this.taskDone && flag) {
+			if (this.taskDone && arrowSwingDone) {
 				this.NextTutorialStep();
 			}
 		} else if (this.tutorialStep == 4) {
-			this.animMarker(Level.Get.levelUI.tutorialArrowUp2, vector2 + new Vector2(0f, -20f), vector2 + new Vector2(0f, -80f));
+			this.animMarker(Level.Get.levelUI.tutorialArrowUp2, shootArrowOrigin + new Vector2(0f, -20f), shootArrowOrigin + new Vector2(0f, -80f));
 			this.showTutorialText(1, new Vector2(-20f, 70f), D2Element.HorizontalAlignmentType.Right, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), -CommonTools.PI / 2) < CommonTools.PI / 4);
-			if (this.taskDone && flag) {
+			if (this.taskDone && arrowSwingDone) {
 				this.NextTutorialStep();
 			}
 		} else if (this.tutorialStep == 5) {
-			this.animMarker(Level.Get.levelUI.tutorialArrowUp, vector + new Vector2(0f, -20f), vector + new Vector2(0f, -80f));
-			this.animMarker(Level.Get.levelUI.tutorialArrowLeft2, vector2 + new Vector2(-20f, 0f), vector2 + new Vector2(-80f, 0f));
+			this.animMarker(Level.Get.levelUI.tutorialArrowUp, moveArrowOrigin + new Vector2(0f, -20f), moveArrowOrigin + new Vector2(0f, -80f));
+			this.animMarker(Level.Get.levelUI.tutorialArrowLeft2, shootArrowOrigin + new Vector2(-20f, 0f), shootArrowOrigin + new Vector2(-80f, 0f));
 			this.showTutorialText(2, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), CommonTools.PI) < CommonTools.PI / 4 && Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), -CommonTools.PI / 2) < CommonTools.PI / 4);
-			if (this.taskDone && flag) {
+			if (this.taskDone && arrowSwingDone) {
 				this.NextTutorialStep();
 			}
 		} else if (this.tutorialStep == 6) {
-			this.animMarker(Level.Get.levelUI.tutorialArrowLeft, vector + new Vector2(-20f, 0f), vector + new Vector2(-80f, 0f));
-			this.animMarker(Level.Get.levelUI.tutorialArrowRight2, vector2 + new Vector2(20f, 0f), vector2 + new Vector2(80f, 0f));
+			this.animMarker(Level.Get.levelUI.tutorialArrowLeft, moveArrowOrigin + new Vector2(-20f, 0f), moveArrowOrigin + new Vector2(-80f, 0f));
+			this.animMarker(Level.Get.levelUI.tutorialArrowRight2, shootArrowOrigin + new Vector2(20f, 0f), shootArrowOrigin + new Vector2(80f, 0f));
 			this.showTutorialText(2, new Vector2(20f, 70f), D2Element.HorizontalAlignmentType.Left, D2Element.VerticalAlignmentType.Top);
 			this.taskDone |= (Level.Get.Player.wasShooting && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.getShootDirection(false)), 0f) < CommonTools.PI / 4 && Level.Get.Player.MovementVector != Vector2.zero && CommonTools.angleDistance(CommonTools.angleFrom(Level.Get.Player.MovementVector), CommonTools.PI) < CommonTools.PI / 4);
-			if (this.taskDone && flag) {
+			if (this.taskDone && arrowSwingDone) {
 				this.NextTutorialStep();
 			}
 		}
@@ -371,44 +371,44 @@ public class NightMode : GameMode {
 		} else {
 			enemyType = (Enemy.EnemyType) type;
 		}
-		string text = "Zombie01";
+		string prefabName = "Zombie01";
 		if (enemyType == Enemy.EnemyType.Soldier) {
-			text = "Zombie03";
+			prefabName = "Zombie03";
 		}
 		if (enemyType == Enemy.EnemyType.Exploding) {
-			text = "Zombie02";
+			prefabName = "Zombie02";
 		}
-		Enemy component = ((GameObject) UnityEngine.Object.Instantiate(Level.LoadResource("Prefabs/" + text))).GetComponent<Enemy>();
-		Level.Get.Enemies.Add(component);
-		component.MaxLifePoints = 1f * this.currentToughness;
-		component.Damage = 0.05f * this.currentDamage;
-		component.BaseSpeed = this.currentSpeed + UnityEngine.Random.value * 0.2f;
-		component.BaseExtraSpeedChance = this.extraSpeedChance;
-		component.type = enemyType;
+		Enemy enemy = ((GameObject) UnityEngine.Object.Instantiate(Level.LoadResource("Prefabs/" + prefabName))).GetComponent<Enemy>();
+		Level.Get.Enemies.Add(enemy);
+		enemy.MaxLifePoints = 1f * this.currentToughness;
+		enemy.Damage = 0.05f * this.currentDamage;
+		enemy.BaseSpeed = this.currentSpeed + UnityEngine.Random.value * 0.2f;
+		enemy.BaseExtraSpeedChance = this.extraSpeedChance;
+		enemy.type = enemyType;
 		if (enemyType == Enemy.EnemyType.Soldier) {
-			component.MaxLifePoints *= 2f;
-			component.Damage *= 2f;
-			component.BaseSpeed += 1.1f;
-			component.BaseExtraSpeedChance *= 0f;
+			enemy.MaxLifePoints *= 2f;
+			enemy.Damage *= 2f;
+			enemy.BaseSpeed += 1.1f;
+			enemy.BaseExtraSpeedChance *= 0f;
 		}
 		if (enemyType == Enemy.EnemyType.Exploding) {
-			component.MaxLifePoints *= 2f;
-			component.BaseExtraSpeedChance *= 0f;
+			enemy.MaxLifePoints *= 2f;
+			enemy.BaseExtraSpeedChance *= 0f;
 		}
-		component.construct();
-		float value = UnityEngine.Random.value;
-		Vector2 vector;
-		if (value < 0.25f) {
-			vector = new Vector2(UnityEngine.Random.value, 0f);
-		} else if (value < 0.5f) {
-			vector = new Vector2(0f, UnityEngine.Random.value);
-		} else if (value < 0.75f) {
-			vector = new Vector2(UnityEngine.Random.value, 1f);
+		enemy.construct();
+		float edge = UnityEngine.Random.value;
+		Vector2 edgePoint;
+		if (edge < 0.25f) {
+			edgePoint = new Vector2(UnityEngine.Random.value, 0f);
+		} else if (edge < 0.5f) {
+			edgePoint = new Vector2(0f, UnityEngine.Random.value);
+		} else if (edge < 0.75f) {
+			edgePoint = new Vector2(UnityEngine.Random.value, 1f);
 		} else {
-			vector = new Vector2(1f, UnityEngine.Random.value);
+			edgePoint = new Vector2(1f, UnityEngine.Random.value);
 		}
-		component.Position = new Vector2(Level.Get.Size.x * vector.x, Level.Get.Size.y * vector.y);
-		return component;
+		enemy.Position = new Vector2(Level.Get.Size.x * edgePoint.x, Level.Get.Size.y * edgePoint.y);
+		return enemy;
 	}
 
 	private void setupForCurrentLevel() {
@@ -524,9 +524,9 @@ public class NightMode : GameMode {
 	}
 
 	public static void ResetAchievements() {
-		foreach (TheGame.ZENRITORAchievement yazdachievement in TheGame.achievements) {
-			yazdachievement.canReceive = true;
-			yazdachievement.conditionMet = false;
+		foreach (TheGame.ZENRITORAchievement achievement in TheGame.achievements) {
+			achievement.canReceive = true;
+			achievement.conditionMet = false;
 		}
 		Bullet.enemiesKilledWithShotgun = 0;
 	}
@@ -564,18 +564,18 @@ public class NightMode : GameMode {
 			obstacle.CollisionEnabled = true;
 		}
 		Player player = Level.Get.Player;
-		bool flag;
+		bool onObstacle;
 		do {
-			flag = false;
-			foreach (Obstacle obstacle2 in Level.Get.Obstacles) {
-				if (player.Position.floor() == obstacle2.Position.floor()) {
-					flag = true;
+			onObstacle = false;
+			foreach (Obstacle obstacle in Level.Get.Obstacles) {
+				if (player.Position.floor() == obstacle.Position.floor()) {
+					onObstacle = true;
 				}
 			}
-			if (flag) {
+			if (onObstacle) {
 				player.Position += CommonTools.randomHalfVector2();
 			}
-		} while (flag);
+		} while (onObstacle);
 		this.nextNight();
 		this.previousStepStartPosition = Level.Get.Player.Position;
 		GameObject.Find("NextNightUI").GetComponent<NextNightUI>().SetValues();
