@@ -28,13 +28,13 @@ public class OptionsUI : UIMenuComponent {
         musicVolumeValue.Scale = 0.9f;
         musicVolumeValue.ProcessText();
 
-        D2Image temp = new D2Image(row1, (Texture2D)Level.LoadResource("GUI/Left"));
-        AddAction(temp, 40, "musicDown");
-        temp.Position = new Vector2(295, 0);
+        D2Image arrow = new D2Image(row1, (Texture2D)Level.LoadResource("GUI/Left"));
+        AddAction(arrow, 40, "musicDown");
+        arrow.Position = new Vector2(295, 0);
 
-        temp = new D2Image(row1, (Texture2D)Level.LoadResource("GUI/Right"));
-        AddAction(temp, 40, "musicUp");
-        temp.Position = new Vector2(455, 0);
+        arrow = new D2Image(row1, (Texture2D)Level.LoadResource("GUI/Right"));
+        AddAction(arrow, 40, "musicUp");
+        arrow.Position = new Vector2(455, 0);
 
         // Sound volume row
         D2Image row2 = new D2Image(Root, (Texture2D)Level.LoadResource("GUI/Sound_Volume"));
@@ -49,13 +49,13 @@ public class OptionsUI : UIMenuComponent {
         soundVolumeValue.Scale = 0.9f;
         soundVolumeValue.ProcessText();
 
-        temp = new D2Image(row2, (Texture2D)Level.LoadResource("GUI/Left"));
-        AddAction(temp, 40, "soundDown");
-        temp.Position = new Vector2(319, 0);
+        arrow = new D2Image(row2, (Texture2D)Level.LoadResource("GUI/Left"));
+        AddAction(arrow, 40, "soundDown");
+        arrow.Position = new Vector2(319, 0);
 
-        temp = new D2Image(row2, (Texture2D)Level.LoadResource("GUI/Right"));
-        AddAction(temp, 40, "soundUp");
-        temp.Position = new Vector2(479, 0);
+        arrow = new D2Image(row2, (Texture2D)Level.LoadResource("GUI/Right"));
+        AddAction(arrow, 40, "soundUp");
+        arrow.Position = new Vector2(479, 0);
 
         // Back
         buttonBack = MenuUI.CreateButton(Root, "Gui/MainMenu_Btn_Txt_Back",  "GUI/MainMenu_Btn_03");

@@ -200,14 +200,14 @@ public class Player : Character, IWeaponHandler {
         int previousWeapon = currentWeapon;
         Store store = Store.Get;
         store.addItem(store.findItemIndex(weapons[currentWeapon].getWeaponId(), Store.StoreItem.ItemType.Weapon), false);
-        int a=0;
+        int tries=0;
         do {
             currentWeapon += direction;
             if (currentWeapon < 0) currentWeapon = weapons.Count - 1;
             if (currentWeapon >= weapons.Count) currentWeapon = 0;
-            a++;
-        } while (store.findItem(weapons[currentWeapon].getWeaponId(), Store.StoreItem.ItemType.Weapon).available == 0 && a<10);
-        if(a==10) currentWeapon = 0;
+            tries++;
+        } while (store.findItem(weapons[currentWeapon].getWeaponId(), Store.StoreItem.ItemType.Weapon).available == 0 && tries<10);
+        if(tries==10) currentWeapon = 0;
         store.removeItem(store.findItemIndex(weapons[currentWeapon].getWeaponId(), Store.StoreItem.ItemType.Weapon), false);
 
         if(direction != 0) {

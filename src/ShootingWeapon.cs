@@ -142,9 +142,9 @@ public void playShootSound() {
 	}
 
     protected void setPositionOnShoot(Bullet bullet) {
-        Vector3 out_ = getOutPosition();
-        bullet.Position = out_.toVector2() + Position;
-        bullet.ZPosition = out_.z + Owner.getCurrentWeapon().ZPosition;
+        Vector3 outOffset = getOutPosition();
+        bullet.Position = outOffset.toVector2() + Position;
+        bullet.ZPosition = outOffset.z + Owner.getCurrentWeapon().ZPosition;
     }
     public void createSmokeOnShoot () {
     }

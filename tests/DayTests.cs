@@ -9,7 +9,7 @@ public class DayTests
     // The mouse on a build bar slot, dragged onto the map where the item should land.
     private static void Drag(int slot, int x, int y)
     {
-        Vector2 from = Level.Get.buildUI.itemImages[slot].targetRectange.center;
+        Vector2 from = Level.Get.buildUI.itemImages[slot].targetRectangle.center;
         Play.Do("mouse " + (int)from.x + " " + (int)from.y, "down", "frames 2", "mouse " + x + " " + y, "frames 2", "up", "frames 2");
     }
 
@@ -162,7 +162,7 @@ public class DayTests
         foreach (string answer in new[] { "GUI/sure", "GUI/sorryno" })
         {
             TheGame.hintsShown = 3;
-            TipUI.greenlightCoundown = 0;
+            TipUI.greenlightCountdown = 0;
             Play.Do("frames 1");
             Level.Get.tipUI.Show();
             Play.Do("frames 1");

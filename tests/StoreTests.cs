@@ -61,12 +61,12 @@ public class StoreTests
         store.removeItem(uzi, false);
         Assert.True(store.canBuyItem(uzi, false));
 
-        Assert.False(store.HasBoughtBaricade || store.HasBoughtTurret);
+        Assert.False(store.HasBoughtBarricade || store.HasBoughtTurret);
         store.buyItem(1, false);
         store.buyItem(1, false);
         store.buyItem(2, false);
         Assert.Equal(2, store.Items[1].available);
-        Assert.True(store.HasBoughtBaricade && store.HasBoughtTurret);
+        Assert.True(store.HasBoughtBarricade && store.HasBoughtTurret);
         Assert.Equal(5000 - 50 - 600 - 1000, store.Cash);
     }
 

@@ -157,11 +157,11 @@ public class BuildUI : UIMenuComponent
 		base.Update();
 
 				
-		if(baseItemPositions.Count == 0 && itemImages[0].targetRectange.center != Vector2.zero)
+		if(baseItemPositions.Count == 0 && itemImages[0].targetRectangle.center != Vector2.zero)
 		{
 			for(int i = 0; i < numSlots; i++)
 			{
-				baseItemPositions.Add(itemImages[i].targetRectange.center);	
+				baseItemPositions.Add(itemImages[i].targetRectangle.center);	
 			}
 		}
 	
@@ -332,15 +332,15 @@ public class BuildUI : UIMenuComponent
 			placedItemIndex = -1;	
 		}
 		
-		int extendedoGuns = 0;
+		int armedTurrets = 0;
 				
 		foreach(Obstacle o in Level.Get.Obstacles)
 		{
 			if((o is Turret) && (o as Turret).getWeapon() != null)
-				extendedoGuns++;
+				armedTurrets++;
 		}
 		
-		if(extendedoGuns >= 4)
+		if(armedTurrets >= 4)
 		{
 			TheGame.achievements[(int)TheGame.AchievementID.turrets].conditionMet = true;
 		}

@@ -217,9 +217,9 @@ public class Character : ZENRITORGameObject
 					
 					float dist = (Position - character.Position).magnitude;
 					float targetDist = collisionRadius + character.CollisionRadius + 0.001f;
-					Vector2 normalizedVertor = (Position - character.Position).ensureNotZero().normalizedCopy();
+					Vector2 normalizedVector = (Position - character.Position).ensureNotZero().normalizedCopy();
 					
-					Position = character.Position + normalizedVertor * targetDist;
+					Position = character.Position + normalizedVector * targetDist;
 				}
 				else
 				{

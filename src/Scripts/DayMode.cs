@@ -134,10 +134,10 @@ public class DayMode : GameMode {
 		
 		
 		if (!TheGame.wasBuildTutorialShown) {
-			if (Store.Get.HasBoughtBaricade || Store.Get.HasBoughtTurret) {
+			if (Store.Get.HasBoughtBarricade || Store.Get.HasBoughtTurret) {
 				NightMode.Get.tutorialTime += time;
 				
-				if (Store.Get.HasBoughtBaricade) {
+				if (Store.Get.HasBoughtBarricade) {
 					NightMode.Get.showTutorialText(4,
 						new Vector2(20, 70), 
 						D2Element.HorizontalAlignmentType.Left,
@@ -199,12 +199,12 @@ public class DayMode : GameMode {
 			if (turret != null) {
 				Vector2 turretPosition =  new Vector2((Level.Get.levelCamera.WorldToScreenPoint(turret.transform.position)).x, Screen.height - (Level.Get.levelCamera.WorldToScreenPoint(turret.transform.position)).y);
 				
-				Vector2 dif = turretPosition - Level.Get.levelUI.bottomInterface.targetRectange.center;
+				Vector2 dif = turretPosition - Level.Get.levelUI.bottomInterface.targetRectangle.center;
 				
-				int blog = -1;
+				int weaponSlot = -1;
 				for (int i = 0; i < Level.Get.buildUI.displayedItems.Count; i++) {
 					if (Store.Get.Items[Level.Get.buildUI.displayedItems[i]].itemType == Store.StoreItem.ItemType.Weapon) {
-						blog = i;
+						weaponSlot = i;
 					}
 				}
 				
@@ -216,7 +216,7 @@ public class DayMode : GameMode {
 					Level.Get.buildUI.tutorialText);
 				
 				NightMode.Get.animMarker(Level.Get.buildUI.tutorialArrowUp3,
-					Level.Get.buildUI.itemImages[blog].Position + new Vector2(20, -55),
+					Level.Get.buildUI.itemImages[weaponSlot].Position + new Vector2(20, -55),
 					dif + new Vector2(13, 0));
 				
 				if (dif.y > -60) {

@@ -81,9 +81,9 @@ public class DrawableObject : MonoBehaviour {
 		previousPosition = Position;
 		if (!ignoreVisibilityCheck) {
 			Vector2 screenPoint = Level.Get.levelCamera.WorldToScreenPoint(sprite.transform.position);
-			bool x = !(screenPoint.x < -100 || screenPoint.x > Screen.width + 100 || screenPoint.y < -200 || screenPoint.y > Screen.height + 100);
-			sprite.enabled = x;
-			sprite.visible = x;
+			bool isOnScreen = !(screenPoint.x < -100 || screenPoint.x > Screen.width + 100 || screenPoint.y < -200 || screenPoint.y > Screen.height + 100);
+			sprite.enabled = isOnScreen;
+			sprite.visible = isOnScreen;
 		}
 	}
 	

@@ -474,17 +474,17 @@ public class Enemy : Character {
 			neighbors.Clear();
 			neighborsDistances.Clear();
 			
-			foreach (Enemy gameObject in Level.Get.Enemies) {
-				if ((gameObject.Position - Position).sqrMagnitude < 10 * 10 && gameObject != this) {
-					neighbors.Add(gameObject);
+			foreach (Enemy enemy in Level.Get.Enemies) {
+				if ((enemy.Position - Position).sqrMagnitude < 10 * 10 && enemy != this) {
+					neighbors.Add(enemy);
 					if (neighborsDistances.Count < 200) {
-						neighborsDistances.Add((gameObject.Position - Position).magnitude);
+						neighborsDistances.Add((enemy.Position - Position).magnitude);
 					}
 				}
 			}
 			
-			foreach (Enemy gameObject in neighbors) {
-				center += gameObject.Position;
+			foreach (Enemy neighbor in neighbors) {
+				center += neighbor.Position;
 			}
 			center /= neighbors.Count;
 			
@@ -529,8 +529,8 @@ public class Enemy : Character {
 				centerToResult = -(Vector2) Vector3.Reflect(centerToCurrent.toVector3(), perpendicularToCenterToCurrent.toVector3()).toVector2().normalizedSafeCopy();
 			}
 			
-			float coheshionStrenght = Math.Max(0, Math.Min(3, (neighbors.Count - 4) * 0.2f) - (1 - Vector2.Distance(target.Position, Position) * 0.1f));
-			movementDirection = (3 * ahead + coheshionStrenght * centerToResult).normalizedSafeCopy();
+			float cohesionStrength = Math.Max(0, Math.Min(3, (neighbors.Count - 4) * 0.2f) - (1 - Vector2.Distance(target.Position, Position) * 0.1f));
+			movementDirection = (3 * ahead + cohesionStrength * centerToResult).normalizedSafeCopy();
 			targetMovementDirection = movementDirection;
 		} else {
 			movementDirection = targetMovementDirection;

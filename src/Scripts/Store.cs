@@ -165,7 +165,7 @@ public class Store {
 		}
 	}
 	
-	public bool HasBoughtBaricade {
+	public bool HasBoughtBarricade {
 		get {
 			return items.Exists(item => item.itemType == StoreItem.ItemType.Obstacle && item.wasPurchased);
 		}

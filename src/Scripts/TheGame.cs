@@ -289,13 +289,13 @@ public class TheGame : MonoBehaviour
             GameCenterBinding.retrieveScoresForPlayerId(lastPlayerID2);
         }
 
-        foreach (ZENRITORAchievement zenriTorAchievement in achievements)
+        foreach (ZENRITORAchievement achievement in achievements)
         {
-            if (!zenriTorAchievement.awarded && zenriTorAchievement.canReceive && zenriTorAchievement.conditionMet)
+            if (!achievement.awarded && achievement.canReceive && achievement.conditionMet)
             {
-                zenriTorAchievement.awarded = true;
-                GameCenterBinding.reportAchievement(zenriTorAchievement.name, 100);
-                MonoBehaviour.print("Awarded achievement " + zenriTorAchievement.name);
+                achievement.awarded = true;
+                GameCenterBinding.reportAchievement(achievement.name, 100);
+                MonoBehaviour.print("Awarded achievement " + achievement.name);
             }
         }
 
@@ -430,11 +430,11 @@ public class TheGame : MonoBehaviour
         {
             if (achievement.completed)
             {
-                foreach (ZENRITORAchievement Achievement in achievements)
+                foreach (ZENRITORAchievement zenritorAchievement in achievements)
                 {
-                    if (Achievement.name.Equals(achievement.identifier))
+                    if (zenritorAchievement.name.Equals(achievement.identifier))
                     {
-                        Achievement.awarded = true;
+                        zenritorAchievement.awarded = true;
                     }
                 }
             }
@@ -489,7 +489,7 @@ public class TheGame : MonoBehaviour
         adRandomRangeWWW = new WWW("http://www.cyrevan.example/_zenritor/randomrange.htm");
     }
 
-    float currentTimeLeft(Dictionary<string, object> state)
+    float stateChecksum(Dictionary<string, object> state)
     {
         string str = "";
         foreach (string key in state.Keys)
@@ -497,7 +497,7 @@ public class TheGame : MonoBehaviour
             str += state[key].GetHashCode();
         }
 		
-        string s = getCurrentTimeString(str);
+        string s = getMD5String(str);
 
         string hexValue = s.Substring(0, 8);  // Getting the first 8 Character of the hash because the whole is not fitted in the Digit
         uint intAgain = uint.Parse(hexValue, System.Globalization.NumberStyles.HexNumber);
@@ -606,16 +606,16 @@ public class TheGame : MonoBehaviour
 	            }
 	        }
 	        List<ZENRITORGameObject> added = new List<ZENRITORGameObject>();
-	        int extrai = 0;
-	        foreach (ZENRITORGameObject _go in Level.Get.GameObjects)
+	        int itemIndex = 0;
+	        foreach (ZENRITORGameObject levelObject in Level.Get.GameObjects)
 	        {
-	            if ((_go is Item) && !((Item)_go).collected && !added.Contains(_go))
+	            if ((levelObject is Item) && !((Item)levelObject).collected && !added.Contains(levelObject))
 	            {
-	                state["ItemType" + extrai] = _go.GetType().Name;
-	                state["ItemPosition" + extrai] = _go.Position;
-	                state["ItemLifeTime" + extrai] = ((Item)_go).LifeTime;
-	                extrai++;
-	                added.Add(_go);
+	                state["ItemType" + itemIndex] = levelObject.GetType().Name;
+	                state["ItemPosition" + itemIndex] = levelObject.Position;
+	                state["ItemLifeTime" + itemIndex] = ((Item)levelObject).LifeTime;
+	                itemIndex++;
+	                added.Add(levelObject);
 	            }
 	        }
 	        
@@ -640,7 +640,7 @@ public class TheGame : MonoBehaviour
 	            j++;
 	        }
 	
-	        PlayerPrefs.SetFloat("fCurrentTimeLeft", currentTimeLeft(state));
+	        PlayerPrefs.SetFloat("fCurrentTimeLeft", stateChecksum(state));
 	        
 	        string keysStr = string.Empty;
 	        
@@ -695,8 +695,8 @@ public class TheGame : MonoBehaviour
 		}
     }
     
-    public static string getCurrentTimeString (string timeVal) {
-        byte[] asciiBytes = System.Text.Encoding.ASCII.GetBytes(timeVal);
+    public static string getMD5String (string text) {
+        byte[] asciiBytes = System.Text.Encoding.ASCII.GetBytes(text);
 
         //Genearte the Cryptograpic MD5 hash from the new value.
         System.Security.Cryptography.MD5 md5Hasher = System.Security.Cryptography.MD5.Create();
@@ -706,9 +706,9 @@ public class TheGame : MonoBehaviour
         {
             sb.Append(hashed[i].ToString("x2"));
         }
-        string hashedTime = sb.ToString();
+        string hash = sb.ToString();
 
-        return (hashedTime);
+        return (hash);
     }
 
     public void restoreState()
@@ -721,31 +721,31 @@ public class TheGame : MonoBehaviour
         string keysStr = PlayerPrefs.GetString("storedKeys");
         string[] keys = keysStr.Split(';');
 
-        foreach (string var_key in keys)
+        foreach (string storedKey in keys)
         {
-            string key = var_key.Substring(1);
+            string key = storedKey.Substring(1);
 
-            if (var_key[0] == 'i')
+            if (storedKey[0] == 'i')
             {
                 state.Add(key, PlayerPrefs.GetInt(key));
             }
-            if (var_key[0] == 'b')
+            if (storedKey[0] == 'b')
             {
                 state.Add(key, PlayerPrefs.GetInt(key) == 1);
             }
-            if (var_key[0] == 's')
+            if (storedKey[0] == 's')
             {
                 state.Add(key, PlayerPrefs.GetString(key));
             }
-            if (var_key[0] == 'f')
+            if (storedKey[0] == 'f')
             {
                 state.Add(key, PlayerPrefs.GetFloat(key));
             }
-            if (var_key[0] == '2')
+            if (storedKey[0] == '2')
             {
                 state.Add(key, new Vector2(PlayerPrefs.GetFloat(key), PlayerPrefs.GetFloat(key + "__y")));
             }
-            if (var_key[0] == '3')
+            if (storedKey[0] == '3')
             {
                 state.Add(key, new Vector3(PlayerPrefs.GetFloat(key), PlayerPrefs.GetFloat(key + "__y"), PlayerPrefs.GetFloat(key + "__z")));
             }
@@ -753,7 +753,7 @@ public class TheGame : MonoBehaviour
         
         PlayerPrefs.DeleteKey("storedKeys");
 
-        if (currentTimeLeft(state) != PlayerPrefs.GetFloat("fCurrentTimeLeft", 0f))
+        if (stateChecksum(state) != PlayerPrefs.GetFloat("fCurrentTimeLeft", 0f))
         	return;
 
         if (state != null)

@@ -7,7 +7,7 @@ public class TipUI : UIMenuComponent
     int numHints = 6;
     
     D2Image tip;
-    public static int greenlightCoundown = 0 ;
+    public static int greenlightCountdown = 0 ;
     float nightTime = 0;
     List<D2Image> hintImages;
     List<D2Image> hintTexts;
@@ -21,8 +21,8 @@ public class TipUI : UIMenuComponent
     D2Image background;
     Texture2D panelLike;
     
-    D2Image currentItem1;
-    D2Image currentItem2;
+    D2Image currentText;
+    D2Image currentImage;
 
     public override void Start()
     {
@@ -94,14 +94,14 @@ public class TipUI : UIMenuComponent
         {
             hintTexts[TheGame.hintsShown].IsHidden = false;
             hintImages[TheGame.hintsShown].IsHidden = false;
-            currentItem1 = hintTexts[TheGame.hintsShown];
-            currentItem2 = hintImages[TheGame.hintsShown];
+            currentText = hintTexts[TheGame.hintsShown];
+            currentImage = hintImages[TheGame.hintsShown];
             enabled = true;
         }
         else
         {
-        greenlightCoundown--;
-        if( greenlightCoundown <= 0 && ( !TheGame.voted1 || !TheGame.voted2 || !TheGame.voted3) )
+        greenlightCountdown--;
+        if( greenlightCountdown <= 0 && ( !TheGame.voted1 || !TheGame.voted2 || !TheGame.voted3) )
         {
             if( currentGreenlight == 0 && TheGame.voted1 )
             {
@@ -118,16 +118,16 @@ public class TipUI : UIMenuComponent
             
             background.Image = panelLike;
             
-            greenlightCoundown = UnityEngine.Random.Range(3,5);
+            greenlightCountdown = UnityEngine.Random.Range(3,5);
             close.IsHidden = true;
             no.IsHidden = false;
             yes.IsHidden = false;
             hintTexts[numHints + currentGreenlight].IsHidden = false;
             hintImages[numHints + currentGreenlight].IsHidden = false;
-            currentItem1 = hintTexts[numHints + currentGreenlight];
-            currentItem2 = hintImages[numHints + currentGreenlight];
-            currentItem1.PositionModifier = new Vector2(0, -13);
-            currentItem2.PositionModifier = new Vector2(0, -13);
+            currentText = hintTexts[numHints + currentGreenlight];
+            currentImage = hintImages[numHints + currentGreenlight];
+            currentText.PositionModifier = new Vector2(0, -13);
+            currentImage.PositionModifier = new Vector2(0, -13);
             enabled = true;
             
         }
@@ -172,8 +172,8 @@ public class TipUI : UIMenuComponent
         if( currentGreenlight >= 3 )
             currentGreenlight = 0;
         if ( (action.Equals("tap") && TheGame.hintsShown < numHints ) || action.Equals("close") ){
-            currentItem1.IsHidden = true;
-            currentItem2.IsHidden = true;
+            currentText.IsHidden = true;
+            currentImage.IsHidden = true;
             TheGame.hintsShown++;
             OptionsUI.StoreValues();
             enabled = false;

@@ -7,7 +7,7 @@ public class MenuUI : UIMenuComponent
 {
 	private static bool startupSavegameCheck = false;
 
-	private D2Image button3;
+	private D2Image playButton;
 	private D2Image loading;
 	private float time;
 
@@ -22,14 +22,14 @@ public class MenuUI : UIMenuComponent
 		enabled = !TheGame.isLevel;
 
 		// Credits ---
-		D2Image button1 = CreateButton(Root, "Gui/Btn_Txt_Contact", "GUI/MainMenu_Btn_03");
-		button1.Position = new Vector2(-220.0f, 170.0f);
-		AddAction(button1, 100, "credits");
+		D2Image contactButton = CreateButton(Root, "Gui/Btn_Txt_Contact", "GUI/MainMenu_Btn_03");
+		contactButton.Position = new Vector2(-220.0f, 170.0f);
+		AddAction(contactButton, 100, "credits");
 		
 		// Jugar Juego ---
-		button3 = CreateButton(Root, TheGame.isLevel ? "Gui/MainMenu_Btn_Txt_Resume" : "Gui/MainMenu_Btn_Txt_PlayGame", "GUI/MainMenu_Btn_01");
-		button3.Position = new Vector2(0, 170.0f);
-		AddAction(button3, 100, TheGame.isLevel ? "resume" : "playGame");
+		playButton = CreateButton(Root, TheGame.isLevel ? "Gui/MainMenu_Btn_Txt_Resume" : "Gui/MainMenu_Btn_Txt_PlayGame", "GUI/MainMenu_Btn_01");
+		playButton.Position = new Vector2(0, 170.0f);
+		AddAction(playButton, 100, TheGame.isLevel ? "resume" : "playGame");
 		
 		loading = new D2Image(Root, "GUI/Loading2");
 		loading.AlignToCenter();
@@ -37,16 +37,16 @@ public class MenuUI : UIMenuComponent
 		loading.IsHidden = true;
 		
 		// Opciones ---
-		D2Image button2 = CreateButton(Root, "Gui/MainMenu_Btn_Txt_Options", "GUI/MainMenu_Btn_02");
-		button2.Position = new Vector2(220.0f, 170.0f);
-		AddAction(button2, 100, "options");
+		D2Image optionsButton = CreateButton(Root, "Gui/MainMenu_Btn_Txt_Options", "GUI/MainMenu_Btn_02");
+		optionsButton.Position = new Vector2(220.0f, 170.0f);
+		AddAction(optionsButton, 100, "options");
 
 		// MainMenu ---
 		if (TheGame.isLevel)
 		{
-			D2Image button4 = CreateButton(Root, "Gui/Btn_Txt_MainMenu2", "GUI/MainMenu_Btn_03");
-			button4.Position = new Vector2(-340f, -180f);
-			AddAction(button4, 100, "mainMenu");
+			D2Image mainMenuButton = CreateButton(Root, "Gui/Btn_Txt_MainMenu2", "GUI/MainMenu_Btn_03");
+			mainMenuButton.Position = new Vector2(-340f, -180f);
+			AddAction(mainMenuButton, 100, "mainMenu");
 		}
 	}
 	
@@ -95,7 +95,7 @@ public class MenuUI : UIMenuComponent
 		base.Update();
 		UpdateMusic();
 		time += Time.deltaTime;
-		button3.Scale = 1.0f + (float)System.Math.Sin(time * 5) * 0.05f;
+		playButton.Scale = 1.0f + (float)System.Math.Sin(time * 5) * 0.05f;
 	}
 
 	public override void Draw(Vector2 screenOffset)
@@ -111,7 +111,7 @@ public class MenuUI : UIMenuComponent
 				Level.restoreFromSave = true;
 				Level.hideLevelStart = true;
 
-				((D2Image)button3.Children[ 0 ]).Image = Level.LoadResource( "Gui/MainMenu_Btn_Txt_Resume" ) as Texture2D;
+				((D2Image)playButton.Children[ 0 ]).Image = Level.LoadResource( "Gui/MainMenu_Btn_Txt_Resume" ) as Texture2D;
 			}
 		}
 	}
@@ -126,7 +126,7 @@ public class MenuUI : UIMenuComponent
 			{
 				ItemSelected();
 				loading.IsHidden = false;
-				button3.IsHidden = true;
+				playButton.IsHidden = true;
 			}
 
 			if (action.Equals("mainMenu"))

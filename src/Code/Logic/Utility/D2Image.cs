@@ -53,24 +53,24 @@ public class D2Image : D2Group
         imageDrawValue = image;
     }
 
-    public Rect targetRectange;
+    public Rect targetRectangle;
 
     public bool IsWithinRadius(Vector2 point, float radius)
     {
-        return (point - targetRectange.center).sqrMagnitude <
+        return (point - targetRectangle.center).sqrMagnitude <
                (radius * scaleDrawValue) * (radius * scaleDrawValue);
     }
 
     public bool IsInside(Vector2 point, float tolerance)
     {
-        return point.x > targetRectange.x - tolerance && point.y > targetRectange.y - tolerance &&
-               point.x < targetRectange.x + targetRectange.width + tolerance &&
-               point.y < targetRectange.y + targetRectange.height + tolerance;
+        return point.x > targetRectangle.x - tolerance && point.y > targetRectangle.y - tolerance &&
+               point.x < targetRectangle.x + targetRectangle.width + tolerance &&
+               point.y < targetRectangle.y + targetRectangle.height + tolerance;
     }
 
     public override void Draw(Vector2 screenOffset)
     {
-        targetRectange = new Rect((int) positionDrawValue.x,
+        targetRectangle = new Rect((int) positionDrawValue.x,
             (int) positionDrawValue.y,
              (int)(sizeDrawValue.x*scaleDrawValue),
             (int) (sizeDrawValue.y * scaleDrawValue));
@@ -86,7 +86,7 @@ public class D2Image : D2Group
         }
         else
         {
-            GUI.DrawTexture(targetRectange, imageDrawValue);
+            GUI.DrawTexture(targetRectangle, imageDrawValue);
         }
 
         base.Draw(screenOffset);

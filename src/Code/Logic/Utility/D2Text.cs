@@ -146,11 +146,11 @@ public class D2Text : D2Group
             return;
         }
 
-        int tempIndex = -1;
+        int previousNewLine = -1;
         for (int i = 0; i < newLinesDrawValue.Count; ++i)
         {
             singleLineDrawInstance.Clear();
-            singleLineDrawInstance.Append(textDrawValue, tempIndex + 1, newLinesDrawValue[i] - tempIndex - 1);
+            singleLineDrawInstance.Append(textDrawValue, previousNewLine + 1, newLinesDrawValue[i] - previousNewLine - 1);
             Vector2 alignOffset = Vector2.zero;
             if (textHorizontalAlignmentDrawValue == HorizontalAlignmentType.Center)
             {
@@ -194,7 +194,7 @@ public class D2Text : D2Group
                 GUI.Label(letterRect, letter, GUIStyle.none);
             }
 
-            tempIndex = newLinesDrawValue[i];
+            previousNewLine = newLinesDrawValue[i];
         }
     }
 

@@ -8,8 +8,8 @@ using YAZP;
 public class Laser : ShootingWeapon
 {
     private OTSprite laserBeam;
-    private bool enabled;
-    private bool wasEnabled;
+    private bool isFiring;
+    private bool wasFiring;
     private float deltaTime;
     private float shootTime = 0;
     
@@ -50,8 +50,8 @@ public class Laser : ShootingWeapon
     {
         this.deltaTime = Time.deltaTime;
         base.Update();
-        wasEnabled = enabled;
-        enabled = false;
+        wasFiring = isFiring;
+        isFiring = false;
     }
 	
 	public override void LateUpdate() 
@@ -62,7 +62,7 @@ public class Laser : ShootingWeapon
 			print("laserBeam == null");
 			Start();
 		}
-		laserBeam.gameObject.active = this.wasEnabled && Owner.getCurrentWeapon() == this;
+		laserBeam.gameObject.active = this.wasFiring && Owner.getCurrentWeapon() == this;
 		this.laserBeam.transform.position = DrawableObject.GameToUnity(this.getOutPosition() + position.toVector3());
 		laserBeam.depth = this.sprite.depth;
 		laserBeam.rotation = this.sprite.rotation;
@@ -90,7 +90,7 @@ public class Laser : ShootingWeapon
         if (ammoLeft > 0 && cooldown <= 0)
         {
             createShootFlash(Vector3.zero);
-            this.enabled = true;
+            this.isFiring = true;
 
             ammoLeft -= ammoPerShoot;
             cooldown = cooldownTime;

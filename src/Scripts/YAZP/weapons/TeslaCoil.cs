@@ -13,8 +13,8 @@ public class TeslaCoil : ShootingWeapon
     private List<OTSprite> rayParts = new List<OTSprite>();
     private Vector2[] rayPoints = new Vector2[numRayPoints];
 	
-	private bool enabled = false;
-    private bool wasEnabled = false;
+	private bool isFiring = false;
+    private bool wasFiring = false;
     private float deltaTime;
 
     /// <summary>
@@ -38,7 +38,7 @@ public class TeslaCoil : ShootingWeapon
     {
         deltaTime = Time.deltaTime;
         base.Update();
-		if(enabled == false)
+		if(isFiring == false)
         {
             foreach (OTSprite part in rayParts)
             {
@@ -46,7 +46,7 @@ public class TeslaCoil : ShootingWeapon
             }
         }
 
-		enabled = false;
+		isFiring = false;
     }
     /// <summary>
     /// Called on first update frame, Used for initializing components
@@ -81,7 +81,7 @@ public class TeslaCoil : ShootingWeapon
         if (ammoLeft > 0 && cooldown <= 0)
         {
 			createShootFlash(Vector3.zero);
-			this.enabled = true;
+			this.isFiring = true;
 			
             ammoLeft -= ammoPerShoot;
             cooldown = cooldownTime;
@@ -127,7 +127,7 @@ public class TeslaCoil : ShootingWeapon
                 rayPoints[i] = (target - rayPoints[0]) * i / (numRayPoints - 1) + rayPoints[0] + CommonTools.randomHalfVector2() - new Vector2(0f, 0f);
             }
 
-            float val = UnityEngine.Random.value * 0.75f + 0.25f;
+            float rayWidth = UnityEngine.Random.value * 0.75f + 0.25f;
 
             for (int i = 0; i < numRayPoints - 1; i++)
             {
@@ -137,7 +137,7 @@ public class TeslaCoil : ShootingWeapon
 				ray.position = DrawableObject.GameToUnity(rayPoints[i]);
 				
                 ray.rotation = (float)(Math.PI - CommonTools.angleFrom(rayPoints[i + 1] - rayStart)) * 180 / (float) Math.PI;
-				ray.size = (new Vector3((rayPoints[i + 1] - rayStart).magnitude, val*0.25f) * 97).toVector2();
+				ray.size = (new Vector3((rayPoints[i + 1] - rayStart).magnitude, rayWidth*0.25f) * 97).toVector2();
 				ray.gameObject.active = true;
             }
         }
