@@ -81,8 +81,6 @@ public class Player : Character, IWeaponHandler {
     public void SetCameraPosition() {
         Vector3 playerPos = this.transform.position;
 
-        bool is169 = TheGame.is169();
-
         Vector2 ll = Level.Get.levelCamera.ScreenToWorldPoint(new Vector3(0, 0, Level.Get.levelCamera.transform.position.z));
         Vector2 ru = Level.Get.levelCamera.ScreenToWorldPoint(new Vector3(Screen.width, Screen.height, Level.Get.levelCamera.transform.position.z));
         float w = (ru.x-ll.x)/2+20;

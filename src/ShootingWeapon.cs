@@ -67,8 +67,8 @@ public abstract class ShootingWeapon : Weapon {
     public override Vector3 getOutPosition() {
         float angle = Owner.Rotation;
         bool flipped = false;
-        if(angle >= (float)Mathf.Deg2Rad*90f && angle <= (float)Mathf.Deg2Rad*270f) {
-            angle = (angle-(float)Mathf.Deg2Rad*90f)*-1 + (float)Mathf.Deg2Rad*90f;
+        if(angle >= Mathf.Deg2Rad*90f && angle <= Mathf.Deg2Rad*270f) {
+            angle = (angle-Mathf.Deg2Rad*90f)*-1 + Mathf.Deg2Rad*90f;
             flipped = true;
         }
         Vector3 res = Quaternion.AngleAxis(angle*Mathf.Rad2Deg, new Vector3(0, 0, -1)) * (isMounted ? outPosition3 : (verticalImageSet ? outPosition2 : outPosition));

@@ -60,12 +60,12 @@ public class BuildUI : UIMenuComponent
 		
 		for(int i = 0; i < numSlots; i++)
 		{
-			D2Image image = new D2Image((D2Group)buildModeControl, itemTextures[0]);
+			D2Image image = new D2Image(buildModeControl, itemTextures[0]);
 			itemImages.Add(image);
 			image.AlignToCenter();
 			image.Position = new Vector2(-251 + 126 * i, 27);
 			
-			D2Text text = new D2Text((D2Group)buildModeControl, string.Empty);
+			D2Text text = new D2Text(buildModeControl, string.Empty);
 			text.Position = new Vector2(-251 + 126 * i - 30, 57);
 			text.AlignToCenter();
 			text.SetFont("black");
@@ -273,7 +273,7 @@ public class BuildUI : UIMenuComponent
 		{
 			if(placedItemIndex != -1)
 			{
-				if(itemImages[placedItemIndex].PositionModifier.y < -120 * 1)
+				if(itemImages[placedItemIndex].PositionModifier.y < -120)
 				{
 					Store.StoreItem item = Store.Get.items[displayedItems[placedItemIndex]];
 					Vector2 itemUnderMouse = DrawableObject.UnityToGame(Level.Get.levelCamera.ScreenToWorldPoint(

@@ -101,7 +101,7 @@ public abstract class Bullet : ZENRITORGameObject
 
         for(int i = 0 ; i < collisionSteps + 1; i++)
         {
-            Vector2 estimatedPosition = CommonTools.lerp2(initialPosition, position, (float)i/(float)collisionSteps);
+            Vector2 estimatedPosition = CommonTools.lerp2(initialPosition, position, (float)i/collisionSteps);
             
             foreach(ZENRITORGameObject zenritorGameObject in possibleCollisions)
             {
@@ -246,11 +246,9 @@ public abstract class Bullet : ZENRITORGameObject
                  	}
 
                  	float ratio = 1f - (enemy.Position - Position).magnitude / range;
-                 	bool increaseKillCounter = false;
-
                  	enemy.getHit(damage * ratio, (direction * ratio * strikeForce).toVector3(10), enemy.Position.toVector3(ZPosition));
 
-                 	if(enemy.IsDead && !increaseKillCounter)
+                 	if(enemy.IsDead)
                   		enemiesKilled++;
 				}
             }
@@ -259,8 +257,6 @@ public abstract class Bullet : ZENRITORGameObject
             {
                 TheGame.achievements[(int)TheGame.AchievementID.rocket].conditionMet = true;
             }
-
-            Vector3 position = Position.toVector3(ZPosition);
 
             exploded = true;
         }

@@ -215,7 +215,6 @@ public class Character : ZENRITORGameObject
 				{
 					ZENRITORGameObject character = result[0];
 					
-					float dist = (Position - character.Position).magnitude;
 					float targetDist = collisionRadius + character.CollisionRadius + 0.001f;
 					Vector2 normalizedVector = (Position - character.Position).ensureNotZero().normalizedCopy();
 					
@@ -235,7 +234,6 @@ public class Character : ZENRITORGameObject
 
 		isWalking = MovementVector != Vector2.zero;
 			
-		Vector2 vec = MovementVector;
 		animate();
 
 		lastHitSoundTime += deltaTime;

@@ -96,7 +96,7 @@ public class DrawableObject : MonoBehaviour {
 	}
 	
 	private void UpdateTransform() {
-		transform.position = ((Vector3)GameToUnity(position)).toVector2();
+		transform.position = GameToUnity(position).toVector2();
 		if (sprite != null) {
 			sprite.depth = (int)(position.y * 30 - 900);
 		}

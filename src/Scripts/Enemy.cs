@@ -253,7 +253,7 @@ public class Enemy : Character {
 			if (flankingPosition  != Vector2.zero) {
 				Rotation = CommonTools.blendToAngle(Rotation, CommonTools.angleFrom(-(flankingPosition - Position)),  deltaTime * 9);
 			} else {
-				if (MovementVector == (Vector2) Vector2.zero) {
+				if (MovementVector == Vector2.zero) {
 					randomizeMovementVector();
 				}
 				if ((previousUpdatePosition - Position).magnitude < speed * deltaTime * 0.1f) {
@@ -488,7 +488,6 @@ public class Enemy : Character {
 			}
 			center /= neighbors.Count;
 			
-			float combinedLocalRevealAndNaturalSpeedDiffDiff;
 			Vector2 neighborMomentum = Vector2.zero;
 			Vector2 avoid = Vector2.zero;
 			Vector2 push = Vector2.zero;
@@ -501,8 +500,6 @@ public class Enemy : Character {
 				float weight = 1f - neighborsDistances[i] * 0.1f;
 				
 				neighborMomentum += neighbor.MovementVector * weight;
-				
-				float localRevealAndNaturalSpeedDiff;
 				
 				float avoidForce = 0.5f;
 
@@ -526,7 +523,7 @@ public class Enemy : Character {
 			if (neighbors.Count > 5) {
 				Vector2 centerToCurrent = Position - center;
 				Vector2 perpendicularToCenterToCurrent = (target.Position - center).perpendicular().normalizedSafeCopy();
-				centerToResult = -(Vector2) Vector3.Reflect(centerToCurrent.toVector3(), perpendicularToCenterToCurrent.toVector3()).toVector2().normalizedSafeCopy();
+				centerToResult = -Vector3.Reflect(centerToCurrent.toVector3(), perpendicularToCenterToCurrent.toVector3()).toVector2().normalizedSafeCopy();
 			}
 			
 			float cohesionStrength = Math.Max(0, Math.Min(3, (neighbors.Count - 4) * 0.2f) - (1 - Vector2.Distance(target.Position, Position) * 0.1f));

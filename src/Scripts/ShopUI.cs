@@ -78,7 +78,7 @@ public class ShopUI : UIMenuComponent
 		leftItemBg.AlignToCenter();
 		leftItemBg.Position = new Vector2(-170, yOffset + 25);
 		
-		priceLeft = new D2Text((D2Group) leftItemBg, "$500");
+		priceLeft = new D2Text(leftItemBg, "$500");
 		priceLeft.AlignToCenter();
 		priceLeft.Position = new Vector2(0, -142);
 
@@ -86,7 +86,7 @@ public class ShopUI : UIMenuComponent
 		leftItemSale.AlignToCenter();
 		leftItemSale.Position = new Vector2(40,-153);
 
-		ammoPriceLeft = new D2Text((D2Group) leftItemBg, "$50");
+		ammoPriceLeft = new D2Text(leftItemBg, "$50");
 		ammoPriceLeft.AlignToCenter();
 		ammoPriceLeft.Position = new Vector2(29, 55);
 
@@ -94,12 +94,12 @@ public class ShopUI : UIMenuComponent
 		leftItemAmmoSale.AlignToCenter();
 		leftItemAmmoSale.Position = new Vector2(60,44);
 
-		storeLeft = new D2Text((D2Group) leftItemBg, "5");
+		storeLeft = new D2Text(leftItemBg, "5");
 		storeLeft.AlignToCenter();
 		storeLeft.SetFont("black");
 		storeLeft.Position = new Vector2(40, 103);
 
-		ammoLeft = new D2Text((D2Group) leftItemBg, "5");
+		ammoLeft = new D2Text(leftItemBg, "5");
 		ammoLeft.AlignToCenter();
 		ammoLeft.SetFont("black");
 		ammoLeft.Position = new Vector2(4, 130);
@@ -114,7 +114,7 @@ public class ShopUI : UIMenuComponent
 		rightItemBg.AlignToCenter();
 		rightItemBg.Position = new Vector2( 170, yOffset + 25);
 		
-		priceRight = new D2Text((D2Group) rightItemBg, "$500");
+		priceRight = new D2Text(rightItemBg, "$500");
 		priceRight.AlignToCenter();
 		priceRight.Position = new Vector2(0, -142);
 
@@ -122,17 +122,17 @@ public class ShopUI : UIMenuComponent
 		rightItemSale.AlignToCenter();
 		rightItemSale.Position = new Vector2(40,-153);
 
-		storeRight = new D2Text((D2Group) rightItemBg, "5");
+		storeRight = new D2Text(rightItemBg, "5");
 		storeRight.AlignToCenter();
 		storeRight.SetFont("black");
 		storeRight.Position = new Vector2(40, 103);
 
-		ammoRight = new D2Text((D2Group) rightItemBg, "5");
+		ammoRight = new D2Text(rightItemBg, "5");
 		ammoRight.AlignToCenter();
 		ammoRight.SetFont("black");
 		ammoRight.Position = new Vector2(4,130);
 
-		ammoPriceRight = new D2Text((D2Group) rightItemBg, "$20");
+		ammoPriceRight = new D2Text(rightItemBg, "$20");
 		ammoPriceRight.AlignToCenter();
 		ammoPriceRight.Position = new Vector2(29, 55);
 
@@ -207,7 +207,7 @@ public class ShopUI : UIMenuComponent
 		centerItemBg.Position = new Vector2(0, yOffset + 25);
 		AddAction(centerItemBg, 80, "bounceBuy");
 		
-		priceCenter = new D2Text((D2Group) centerItemBg, "$500");
+		priceCenter = new D2Text(centerItemBg, "$500");
 		priceCenter.AlignToCenter();
 		priceCenter.Position = new Vector2(0, -142);
 
@@ -215,17 +215,17 @@ public class ShopUI : UIMenuComponent
 		centerItemSale.AlignToCenter();
 		centerItemSale.Position = new Vector2(40,-153);
 
-		storeCenter = new D2Text((D2Group) centerItemBg, "5");
+		storeCenter = new D2Text(centerItemBg, "5");
 		storeCenter.AlignToCenter();
 		storeCenter.SetFont("black");
 		storeCenter.Position = new Vector2(40, 103);
 		
-		ammoCenter = new D2Text((D2Group) centerItemBg, "5");
+		ammoCenter = new D2Text(centerItemBg, "5");
 		ammoCenter.AlignToCenter();
 		ammoCenter.SetFont("black");
 		ammoCenter.Position = new Vector2(4, 130);
 
-		ammoPriceCenter = new D2Text((D2Group) centerItemBg, "$10");
+		ammoPriceCenter = new D2Text(centerItemBg, "$10");
 		ammoPriceCenter.AlignToCenter();
 		ammoPriceCenter.Position = new Vector2(29, 55);
 

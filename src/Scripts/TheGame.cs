@@ -14,23 +14,22 @@ public class TheGame : MonoBehaviour
 		instance = this;
         if (achievements.Count == 0)
         {
-            string prefix = "";
-            achievements.Add(new ZENRITORAchievement(prefix + "no_buying"));
-            achievements.Add(new ZENRITORAchievement(prefix + "no_barricades"));
-            achievements.Add(new ZENRITORAchievement(prefix + "no_damage"));
-            achievements.Add(new ZENRITORAchievement(prefix + "sniper"));
-            achievements.Add(new ZENRITORAchievement(prefix + "rocket"));
-            achievements.Add(new ZENRITORAchievement(prefix + "shotgun"));
-            achievements.Add(new ZENRITORAchievement(prefix + "perfect"));
-            achievements.Add(new ZENRITORAchievement(prefix + "explosive"));
-            achievements.Add(new ZENRITORAchievement(prefix + "turrets"));
-            achievements.Add(new ZENRITORAchievement(prefix + "score1"));
-            achievements.Add(new ZENRITORAchievement(prefix + "score2"));
-            achievements.Add(new ZENRITORAchievement(prefix + "score3"));
-            achievements.Add(new ZENRITORAchievement(prefix + "score4"));
-            achievements.Add(new ZENRITORAchievement(prefix + "score5"));
-            achievements.Add(new ZENRITORAchievement(prefix + "score6"));
-            achievements.Add(new ZENRITORAchievement(prefix + "score7"));
+            achievements.Add(new ZENRITORAchievement("no_buying"));
+            achievements.Add(new ZENRITORAchievement("no_barricades"));
+            achievements.Add(new ZENRITORAchievement("no_damage"));
+            achievements.Add(new ZENRITORAchievement("sniper"));
+            achievements.Add(new ZENRITORAchievement("rocket"));
+            achievements.Add(new ZENRITORAchievement("shotgun"));
+            achievements.Add(new ZENRITORAchievement("perfect"));
+            achievements.Add(new ZENRITORAchievement("explosive"));
+            achievements.Add(new ZENRITORAchievement("turrets"));
+            achievements.Add(new ZENRITORAchievement("score1"));
+            achievements.Add(new ZENRITORAchievement("score2"));
+            achievements.Add(new ZENRITORAchievement("score3"));
+            achievements.Add(new ZENRITORAchievement("score4"));
+            achievements.Add(new ZENRITORAchievement("score5"));
+            achievements.Add(new ZENRITORAchievement("score6"));
+            achievements.Add(new ZENRITORAchievement("score7"));
         }
 	}
 
@@ -79,7 +78,6 @@ public class TheGame : MonoBehaviour
     void OnKongregateAPILoaded(string userInfoString)
     {
         isKongregateReady = true;
-        string[] parameters = userInfoString.Split("|"[0]);
     }
     public static void submitStatistic(string statName, int statValue)
     {
@@ -215,7 +213,6 @@ public class TheGame : MonoBehaviour
     public void Start()
     {
         Application.targetFrameRate = 60;
-        int temp = QualitySettings.vSyncCount;
         QualitySettings.vSyncCount = 0;
         Debug.Log("Application.targetFrameRate = " + Application.targetFrameRate);
 

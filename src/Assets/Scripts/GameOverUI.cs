@@ -141,7 +141,7 @@ public class GameOverUI : UIMenuComponent
         this.bestScoreText.SetText(NightMode.formatScore(NightMode.bestScore));
         this.nightText.SetText(NightMode.Get.CurrentNight.ToString(CultureInfo.InvariantCulture));
         this.killsText.SetText(Store.Get.Killed.ToString(CultureInfo.InvariantCulture));
-        this.cashText.SetText(DayMode.formatPrice(Store.Get.CashSpent).ToString(CultureInfo.InvariantCulture));
+        this.cashText.SetText(DayMode.formatPrice(Store.Get.CashSpent));
 
         loadingTime = 0;
         worldRankShownTime = 0;

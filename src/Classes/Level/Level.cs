@@ -259,7 +259,7 @@ public class Level : MonoBehaviour {
         float distance = Vector2.Distance(startPoint, endPoint);
         int n = (int) System.Math.Max(1, System.Math.Ceiling(distance));
         for (int i = 0; i <= n; i++) {
-            Vector2 point = startPoint + ((float) i / (float) n) * (endPoint - startPoint);
+            Vector2 point = startPoint + ((float) i / n) * (endPoint - startPoint);
             for (int x = (int) point.x - 1; x <= (int) point.x + 1; x++) {
                 if (x < 0 || x >= collisionGrid.Count) {
                     continue;
@@ -284,7 +284,7 @@ public class Level : MonoBehaviour {
         float distance = Vector2.Distance(startPoint, endPoint);
         int n = (int) System.Math.Ceiling(distance) * 3;
         for (int i = 1; i <= n; i++) {
-            Vector2 point = startPoint + ((float) i / (float) n) * (endPoint - startPoint);
+            Vector2 point = startPoint + ((float) i / n) * (endPoint - startPoint);
             int x = (int)point.x;
             if (x < 0 || x >= collisionGrid.Count) {
                 continue;
@@ -351,7 +351,7 @@ public class Level : MonoBehaviour {
         gameObjects.CopyTo(gameObjectsCopy);
         int n = gameObjects.Count;
         for (int i = 0; i < n; i++) {
-            ZENRITORGameObject gameObject = (ZENRITORGameObject)gameObjectsCopy[i];
+            ZENRITORGameObject gameObject = gameObjectsCopy[i];
             if (isOutsideLevel(gameObject.Position)) {
                 gameObject.MarkedForRemove = true;
             }
@@ -382,7 +382,7 @@ public class Level : MonoBehaviour {
                 collisionGrid[x][y].CopyTo(gameObjectsCopy);
 
                 for (int i = 0; i < n; i++) {
-                    ZENRITORGameObject gameObject = (ZENRITORGameObject)gameObjectsCopy[i];
+                    ZENRITORGameObject gameObject = gameObjectsCopy[i];
                     if (gameObject.MarkedForRemove) {
                         collisionGrid[x][y].Remove(gameObject);
                     }

@@ -175,7 +175,7 @@ public class LevelUI : UIMenuComponent
 		money.Text.Append(Store.Get.Cash);
 		money.ProcessText();
 
-		weaponIcon.Image = itemImages.ToArray()[Level.Get.Player.currentWeapon];
+		weaponIcon.Image = itemImages[Level.Get.Player.currentWeapon];
 		int ammo = Store.Get.items[Store.Get.findItemIndex(Level.Get.Player.weapons[Level.Get.Player.currentWeapon].getWeaponId(), Store.StoreItem.ItemType.Weapon)].availableAmmo;
 		if (ammo != previousAmmoValue)
 		{

@@ -20,25 +20,25 @@ public class NextNightUI : UIMenuComponent
 		levelStart.AlignToCenter();
 		levelStart.Position = new Vector2(0, 0);
 		
-		nightText = new D2Text(levelStart as D2Group);
+		nightText = new D2Text(levelStart);
 		nightText.SetFont("biggest");
 		nightText.AlignToCenter();
 		nightText.Position = new Vector2(200, -112);
 		nightText.Scale = 0.85f;
 		
-		damageText = new D2Text(levelStart as D2Group);
+		damageText = new D2Text(levelStart);
 		damageText.SetFont("big");
 		damageText.HorizontalAlignment = D2Element.HorizontalAlignmentType.Center;
 		damageText.TextHorizontalAlignment = D2Element.HorizontalAlignmentType.Center;
 		damageText.Position = new Vector2(124, 197);
 
-		toughnessText = new D2Text(levelStart as D2Group);
+		toughnessText = new D2Text(levelStart);
 		toughnessText.SetFont("big");		
 		toughnessText.HorizontalAlignment = D2Element.HorizontalAlignmentType.Center;
 		toughnessText.TextHorizontalAlignment = D2Element.HorizontalAlignmentType.Center;
 		toughnessText.Position = new Vector2(124, 257);
 
-		speedText = new D2Text(levelStart as D2Group);
+		speedText = new D2Text(levelStart);
 		speedText.SetFont("big");
 		speedText.HorizontalAlignment = D2Element.HorizontalAlignmentType.Center;
 		speedText.TextHorizontalAlignment = D2Element.HorizontalAlignmentType.Center;

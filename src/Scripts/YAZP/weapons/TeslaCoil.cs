@@ -105,7 +105,7 @@ public class TeslaCoil : ShootingWeapon
 					float candAngle = CommonTools.angleFrom(obj.Position - (this.Position + getOutPosition().toVector2()));
 					CommonTools.normalizeAngle(ref candAngle);
 					CommonTools.normalizeAngle(ref aimAngle);
-					if(CommonTools.angleDistance(aimAngle, candAngle) < (float)30*Mathf.PI/180)
+					if(CommonTools.angleDistance(aimAngle, candAngle) < 30*Mathf.PI/180)
 					{
 						minLength = candlen;
 						target = obj.Position;
