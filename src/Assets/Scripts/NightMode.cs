@@ -26,7 +26,7 @@ public class NightMode : GameMode {
 
 	private int thresholdIndex = -1;
 
-	private bool hasAdBeedCounted;
+	private bool hasAdBeenCounted;
 
 	private bool nightModeMusicPlayed;
 
@@ -187,8 +187,8 @@ public class NightMode : GameMode {
 		}
 		float fadeDelay = 2f;
 		if (this.enemiesDeadTime > fadeDelay) {
-			if (this.enemiesDeadTime > fadeDelay + 1f && !this.hasAdBeedCounted && !TheGame.hasPremium) {
-				this.hasAdBeedCounted = true;
+			if (this.enemiesDeadTime > fadeDelay + 1f && !this.hasAdBeenCounted && !TheGame.hasPremium) {
+				this.hasAdBeenCounted = true;
 				NightMode.nightsUntilAd--;
 				if (NightMode.nightsUntilAd <= 0) {
 					Debug.Log("HZInterstitialAd.show();");
@@ -545,7 +545,7 @@ public class NightMode : GameMode {
 
 	public override void start() {
 		Get.enter();
-		this.hasAdBeedCounted = false;
+		this.hasAdBeenCounted = false;
 		OptionsUI.StoreValues();
 		GameObject.Find("ShopUI").GetComponent<ShopUI>().enabled = false;
 		GameObject.Find("LevelUI").GetComponent<LevelUI>().SetBottomInterfaceVisible(true);

@@ -85,9 +85,9 @@ public class Turret : Obstacle, IWeaponHandler {
     }
 
     public Vector2 getShootDirection(bool affectedByAccuracy) {
-        float a = (float)(Math.PI + Rotation) + (UnityEngine.Random.value - 0.5f) * (affectedByAccuracy ? weapon.Accuracy : 0);
+        float angle = (float)(Math.PI + Rotation) + (UnityEngine.Random.value - 0.5f) * (affectedByAccuracy ? weapon.Accuracy : 0);
         return
-            (Quaternion.AngleAxis(a * Mathf.Rad2Deg, new Vector3(0, 0, -1)) * (new Vector3(1, 0, 0))).toVector2();
+            (Quaternion.AngleAxis(angle * Mathf.Rad2Deg, new Vector3(0, 0, -1)) * (new Vector3(1, 0, 0))).toVector2();
     }
 
     public float ReloadingSpeed {

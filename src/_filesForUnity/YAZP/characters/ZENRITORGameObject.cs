@@ -33,12 +33,12 @@ public class ZENRITORGameObject : DrawableObject
         get { return bounceFactor; }
         set { bounceFactor = value; }
     }
-    private float bounceTreshold = 1f;
+    private float bounceThreshold = 1f;
 
-    public float BounceTreshold
+    public float BounceThreshold
     {
-        get { return bounceTreshold; }
-        set { bounceTreshold = value; }
+        get { return bounceThreshold; }
+        set { bounceThreshold = value; }
     }
 
 
