@@ -179,5 +179,10 @@ public class DayTests
             }
             Assert.Equal(night + 1, NightMode.Get.CurrentNight);
         }
+        // The prompt skips the voted ones, past the last back to the first not voted.
+        TheGame.voted3 = true;
+        TipUI.greenlightCountdown = 0;
+        Level.Get.tipUI.Show();
+        Assert.Equal(1, TipUI.currentGreenlight);
     }
 }

@@ -59,6 +59,17 @@ public class NightTests
 
         Play.Do("mouse 900 384", "frames 30");
         Assert.True(player.getShootDirection(false).x > 0.99f);
+        // While the player turns up, the gun's picture follows his aim in the same frame.
+        Weapon gun = player.getCurrentWeapon();
+        Play.Do("mouse 512 50");
+        for (int i = 0; i < 20; i++)
+        {
+            Play.Do("frames 1");
+            float angle = gun.sprite.rotation;
+            bool vertical = (angle >= 60 && angle <= 120) || (angle >= 240 && angle <= 300);
+            Assert.Equal(gun.sprite.spriteContainer.GetFrameIndex("Player_Weapon_0" + (vertical ? 1 : 2) + "_" + gun.weaponName), gun.sprite.frameIndex);
+        }
+        Play.Do("mouse 900 384", "frames 30");
         Play.Do("down", "frames 2", "up");
         Assert.Contains(Level.Get.GameObjects, o => o is PistolBullet && o.MovementVector.x > 0);
         ShootingWeapon pistol = (ShootingWeapon)player.getCurrentWeapon();

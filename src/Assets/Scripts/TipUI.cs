@@ -113,7 +113,7 @@ public class TipUI : UIMenuComponent
             }
             if( currentGreenlight == 2 && TheGame.voted3 )
             {
-                currentGreenlight = 0;
+                currentGreenlight = TheGame.voted1 ? 1 : 0;
             }
             
             background.Image = panelLike;

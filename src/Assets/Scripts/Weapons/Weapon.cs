@@ -138,6 +138,7 @@ public abstract class Weapon : DrawableObject {
         if (sprite.spriteContainer == null)
             throw new Exception("Owner.spritecontainer");
 
+        sprite.rotation = (float)(Math.PI * 2 - owner.Rotation) * Mathf.Rad2Deg;
         bool isVertical = (sprite.rotation >= verticalMargin && sprite.rotation <= 180 - verticalMargin) ||
             (sprite.rotation >= verticalMargin + 180 && sprite.rotation <= 360 - verticalMargin);
 
@@ -150,8 +151,6 @@ public abstract class Weapon : DrawableObject {
         } else {
             sprite.depth = Owner.Sprite.depth + 1;
         }
-
-        sprite.rotation = (float)(Math.PI * 2 - owner.Rotation) * Mathf.Rad2Deg;
 
         if (owner is Player) {
             if (isVertical) {
