@@ -104,6 +104,9 @@ public class NightTests
         Assert.Equal(1000 * Store.Get.Killed, Store.Get.Score);
         Assert.True(Store.Get.Cash >= 100 * Store.Get.Killed);
         Assert.Contains("text \"" + Store.Get.Score + "\"", Play.Screen());
+        // Hits and deaths pick each of their effects, and a hit leaves blood.
+        foreach (ParticleSystem effect in new[] { Level.Get.zombieHit03, Level.Get.zombieDead03, Level.Get.blood01, Level.Get.blood02 })
+            Assert.True(effect.isPlaying);
 
         Assert.Contains(Engine.Objects, o => o.GetComponent<Item>() != null);
 

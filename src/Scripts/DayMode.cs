@@ -290,7 +290,7 @@ public class DayMode : GameMode {
 		if (price == 0) {
 			return "0";
 		} else {
-			return String.Format("{0:0,0}", price);
+			return String.Format("{0:#,0}", price);
 		}
 	}
 	

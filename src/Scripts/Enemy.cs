@@ -328,7 +328,7 @@ public class Enemy : Character {
 		animationSpeed = 1;
 		animatingSprite.speed = 1;
 		
-		int particleType = UnityEngine.Random.Range(0, 2);
+		int particleType = UnityEngine.Random.Range(0, 3);
 		ParticleSystem currentEmitter;
 		
 		if (particleType == 0) {
@@ -420,7 +420,7 @@ public class Enemy : Character {
 		lastHitPosition = position;
 		wasHitTime = 0;
 		ParticleSystem emitter;
-		int emitterType = UnityEngine.Random.Range(0, 2);
+		int emitterType = UnityEngine.Random.Range(0, 3);
 		
 		if (emitterType == 0) {
 			emitter = Level.Get.zombieHit01;
@@ -437,7 +437,7 @@ public class Enemy : Character {
 		if (type != EnemyType.Exploding) {
 			if (lastParticleTime < 0) {
 				lastParticleTime = 0.33f;
-				emitterType = UnityEngine.Random.Range(0, 1);
+				emitterType = UnityEngine.Random.Range(0, 2);
 				ParticleSystem bloodParticle;
 		
 				if (emitterType == 0) {
@@ -445,6 +445,7 @@ public class Enemy : Character {
 				} else {
 					bloodParticle = Level.Get.blood02;
 				}
+				Level.Get.TriggerParticle(bloodParticle, transform.position + new Vector3(0, 0, 1));
 				
 			}
 		}

@@ -132,7 +132,7 @@ public class SoundManager : MonoBehaviour
 			playedInstances.Add(soundEffectInstance, true);
 			AudioSource source = GetFreeAudioSource();
 			source.clip = soundEffectInstance;
-			source.volume = 1.0f * getGlobalVolume();
+			source.volume = volume * getGlobalVolume();
 			source.Play();
 			source.loop = true;
 		}
