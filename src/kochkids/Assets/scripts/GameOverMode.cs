@@ -38,21 +38,23 @@ public class GameOverMode : GameMode
         try
         {
             WebResponse webResponse = wreq.EndGetResponse(asyncResult);
-            Stream receiveStream = webResponse.GetResponseStream();
-            StreamReader readStream = new StreamReader(receiveStream);
-
-
-            string buff = HighscoresMenu.asciiOnly(readStream.ReadToEnd());
-            int key = 7327;
-            if (CommonTools.readInt(ref buff) == key)
+            using (Stream receiveStream = webResponse.GetResponseStream())
+            using (StreamReader readStream = new StreamReader(receiveStream))
             {
-                playerRank = CommonTools.readInt(ref buff);
-                playersCount = CommonTools.readInt(ref buff);
+
+
+                string buff = HighscoresMenu.asciiOnly(readStream.ReadToEnd());
+                int key = 7327;
+                if (CommonTools.readInt(ref buff) == key)
+                {
+                    playerRank = CommonTools.readInt(ref buff);
+                    playersCount = CommonTools.readInt(ref buff);
+                }
+
+
+                receiveStream.Close();
+                readStream.Close();
             }
-
-
-            receiveStream.Close();
-            readStream.Close();
             if (playerRank > playersCount)
                 playerRank = playersCount;
         }

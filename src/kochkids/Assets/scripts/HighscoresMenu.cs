@@ -74,36 +74,38 @@ class HighscoresMenu
         try
         {
             WebResponse webResponse = wreq.EndGetResponse(asyncResult);
-            Stream receiveStream = webResponse.GetResponseStream();
-            StreamReader readStream = new StreamReader(receiveStream);
+            using (Stream receiveStream = webResponse.GetResponseStream())
+            using (StreamReader readStream = new StreamReader(receiveStream))
+            {
 
-            string buff = asciiOnly(readStream.ReadLine());
-            int key = 7327;
-            if (CommonTools.readInt(ref buff) == key)
-            {
-                playerRank = CommonTools.readInt(ref buff);
-                playersCount = CommonTools.readInt(ref buff);
-            }
-            highscoreEntries.Clear();
-            try
-            {
-                for (int i = 0; i < 10; i++)
+                string buff = asciiOnly(readStream.ReadLine());
+                int key = 7327;
+                if (CommonTools.readInt(ref buff) == key)
                 {
-                    buff = asciiOnly(readStream.ReadLine());
-                    HighscoreEntry entry = new HighscoreEntry();
-                    entry.rank = CommonTools.readInt(ref buff);
-                    entry.score = CommonTools.readInt(ref buff);
-                    entry.night = CommonTools.readInt(ref buff);
-                    entry.Name = buff;
-                    highscoreEntries.Add(entry);
+                    playerRank = CommonTools.readInt(ref buff);
+                    playersCount = CommonTools.readInt(ref buff);
                 }
-            }
-            catch (Exception)
-            {
-            }
+                highscoreEntries.Clear();
+                try
+                {
+                    for (int i = 0; i < 10; i++)
+                    {
+                        buff = asciiOnly(readStream.ReadLine());
+                        HighscoreEntry entry = new HighscoreEntry();
+                        entry.rank = CommonTools.readInt(ref buff);
+                        entry.score = CommonTools.readInt(ref buff);
+                        entry.night = CommonTools.readInt(ref buff);
+                        entry.Name = buff;
+                        highscoreEntries.Add(entry);
+                    }
+                }
+                catch (Exception)
+                {
+                }
 
-            receiveStream.Close();
-            readStream.Close();
+                receiveStream.Close();
+                readStream.Close();
+            }
         }
         catch (Exception)
         {
