@@ -63,6 +63,18 @@ public class RuleTests
         Assert.Equal(7, glyphs.Length);
         Assert.Equal(new float[] { 13, 25, 13, 25, 7, 19, 31 }, glyphs.Select(r => r.x));
         Assert.Equal(3, glyphs.Select(r => r.y).Distinct().Count());
+        // A new font size waits for the next update; then the glyphs, the wrapping and the lines grow with it,
+        // and a word wider than the box gets a line of its own.
+        text.FontSize = 2;
+        GUI.BeginFrame();
+        panel.Draw(Vector2.zero);
+        Assert.Equal(glyphs, Engine.Drawn.Select(d => d.rect));
+        panel.PreUpdate();
+        GUI.BeginFrame();
+        panel.Draw(Vector2.zero);
+        glyphs = Engine.Drawn.Select(d => d.rect).ToArray();
+        Assert.Equal(new float[] { 1, 25, 1, 25, -11, 13, 37 }, glyphs.Select(r => r.x));
+        Assert.All(glyphs, r => Assert.Equal(24, r.width));
     }
 
     [Fact]
@@ -73,7 +85,9 @@ public class RuleTests
         root.Size = new Vector2(1000, 800);
         D2Group box = new D2Group(root);
         box.Size = new Vector2(200, 100);
+        root.PreUpdate();
         box.AlignToCenter();
+        Assert.True(root.hasChanged);
         Assert.Equal(new Vector2(400, 350), box.GetFinalPosition());
         box.HorizontalAlignment = D2Element.HorizontalAlignmentType.Right;
         box.VerticalAlignment = D2Element.VerticalAlignmentType.Bottom;

@@ -462,5 +462,6 @@ public   abstract class D2Element
     {
         horizontalAlignment = HorizontalAlignmentType.Center;
         verticalAlignment = VerticalAlignmentType.Center;
+        SetHasChanged();
     }
 }

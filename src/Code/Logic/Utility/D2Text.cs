@@ -183,14 +183,14 @@ public class D2Text : D2Group
             }
 
             
-            Vector2 offset = positionDrawValue + alignOffset + new Vector2(0, fontDrawValue.LineSpacing * fontSize *  scaleDrawValue * i) - screenOffset;
+            Vector2 offset = positionDrawValue + alignOffset + new Vector2(0, fontDrawValue.LineSpacing * fontSizeDrawValue *  scaleDrawValue * i) - screenOffset;
             offset = new Vector2((float)Math.Round(offset.x), (float)Math.Round(offset.y));
             float xPosition = 0f;
             for (int j = 0; j < singleLineDrawInstance.Length; j++)
             {
                 Texture2D letter = fontDrawValue.letters[singleLineDrawInstance[j]];
-                Rect letterRect = new Rect((int)(offset.x + xPosition), (int)offset.y, (int)(letter.width * scaleDrawValue), (int)(letter.height * scaleDrawValue));
-                xPosition += letter.width * scaleDrawValue;
+                Rect letterRect = new Rect((int)(offset.x + xPosition), (int)offset.y, (int)(letter.width * scaleDrawValue * fontSizeDrawValue), (int)(letter.height * scaleDrawValue * fontSizeDrawValue));
+                xPosition += letter.width * scaleDrawValue * fontSizeDrawValue;
                 GUI.Label(letterRect, letter, GUIStyle.none);
             }
 
@@ -244,6 +244,10 @@ public class D2Text : D2Group
                 }
                 else
                 {
+                    if (nextWhiteSpace == currentStart)
+                    {
+                        nextWhiteSpace = currentEnd;
+                    }
                     break;
                 }
             }
